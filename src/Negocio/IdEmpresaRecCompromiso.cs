@@ -1,0 +1,11 @@
+using ALRIREL.DAL.Entidades;
+
+namespace ALRIREL.Negocio
+{
+    public class IdEmpresaRecCompromiso
+    {
+        public int idEmpresa { get; set; }
+        public RecursoCompromiso recComp { get; set; }
+
+    }
+}

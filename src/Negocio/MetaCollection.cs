@@ -1,0 +1,9 @@
+using ALRIREL.DAL.Entidades;
+using System.Collections.Generic;
+
+namespace ALRIREL.Negocio
+{
+    public class MetaCollection : List<Meta>
+    {
+    }
+}

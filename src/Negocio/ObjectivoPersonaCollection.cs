@@ -1,0 +1,14 @@
+using Newtonsoft.Json;
+using ALRIREL.DAL.Entidades;
+using System.Collections.Generic;
+
+namespace ALRIREL.Negocio
+{
+    public class ObjectivoPersonaCollection : List<ObjetivoPersona>
+    {
+        public string Serializar()
+        {
+            return JsonConvert.SerializeObject(this);
+        }
+    }
+}
