@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ALRIREL.DAL.Entidades;
 
 namespace ALRIREL.Negocio
 {

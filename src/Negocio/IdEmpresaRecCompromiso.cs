@@ -1,4 +1,3 @@
-using ALRIREL.DAL.Entidades;
 
 namespace ALRIREL.Negocio
 {

@@ -1,4 +1,3 @@
-using ALRIREL.DAL.Entidades;
 using System.Collections.Generic;
 
 namespace ALRIREL.Negocio

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using ALRIREL.DAL.Entidades;
 using System.Collections.Generic;
 
 namespace ALRIREL.Negocio

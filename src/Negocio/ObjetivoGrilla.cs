@@ -1,5 +1,4 @@
 using System;
-using ALRIREL.DAL.Entidades;
 
 namespace ALRIREL.Negocio
 {

@@ -20,7 +20,8 @@ namespace ALRIREL.Negocio
         List<UnidadMedida> lstUnidadMedida = null;
         Persona persona = new Persona();
         List<Persona> lstInvolucrados = new List<Persona>();
-        public string IpServicio = "203.0.113.10";
+        // ALRIREL_IP apunta el servicio a otro host (pruebas, servidor local); sin ella, la dirección escrita
+        public string IpServicio = Environment.GetEnvironmentVariable("ALRIREL_IP") ?? "203.0.113.10";
 
         public Service()
         {

@@ -4,7 +4,6 @@
  */
 using Newtonsoft.Json;
 using System.Collections.Generic;
-using ALRIREL.Datos;
 
 
 namespace ALRIREL.Negocio

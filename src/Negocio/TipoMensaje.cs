@@ -3,7 +3,6 @@
  * callers can add to it without a null check.
  */
 using System.Collections.Generic;
-using ALRIREL.Datos;
 
 namespace ALRIREL.Negocio
 {

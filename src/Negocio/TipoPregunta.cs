@@ -3,7 +3,6 @@
  * name and an empty Pregunta list.
  */
 using System.Collections.Generic;
-using ALRIREL.Datos;
 using Newtonsoft.Json;
 
 namespace ALRIREL.Negocio

@@ -4,7 +4,6 @@
  */
 using System;
 using System.Collections.Generic;
-using ALRIREL.Datos;
 using Newtonsoft.Json;
 
 namespace ALRIREL.Negocio

@@ -20,12 +20,12 @@ namespace ALRIREL.Vista
             
         }
 
-        private void SelectedItem(object sender, SelectedItemChangedEventArgs sel)
+        private void SelectedItem(object sender, EventArgs sel)
         {
 
         }
 
-        async Task clickCambioSesion(System.EventArgs sender, object o)
+        async void clickCambioSesion(object sender, System.EventArgs o)
         {
             if (pickerEmpresa.SelectedItem == null)
                 return;
@@ -45,7 +45,7 @@ namespace ALRIREL.Vista
             using (SQLite.SQLiteConnection conn = new SQLite.SQLiteConnection(App.DB_PATH))
             {
                 conn.CreateTable<Credenciales>();
-                conn.Insert(credenciales);
+                conn.InsertOrReplace(credenciales);
                 conn.Dispose();
             }
         }

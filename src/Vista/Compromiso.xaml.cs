@@ -19,7 +19,7 @@ namespace ALRIREL.Vista
         private Proceso procesoSeleccionado;
         private List<EvaluacionPersonaEvaluado> lstEvalPerEval = new List<EvaluacionPersonaEvaluado>();
         private List<Persona> lstInvolucrado = new List<Persona>();
-        private Evaluacion evaluacionSelecionada;
+        private Negocio.Evaluacion evaluacionSelecionada;
         private EvaluacionPersonaEvaluado epe = new EvaluacionPersonaEvaluado();
         String jsonRutIdEmpresa = String.Format("{{ \"rut\": \"{0}\" , \"idEmpresa\" : \"{1}\" }}", Login.user.rut, Login.emp.id);
         String MensajeError = string.Empty;
@@ -35,7 +35,7 @@ namespace ALRIREL.Vista
 
         }
 
-        private List<Evaluacion> lstEval = new List<Evaluacion>();
+        private List<Negocio.Evaluacion> lstEval = new List<Negocio.Evaluacion>();
 
         private async Task CargarProcesos()
         {
@@ -119,7 +119,7 @@ namespace ALRIREL.Vista
 
         }
 
-        private async Task Click_Finalizar(object sender, EventArgs e)
+        private async void Click_Finalizar(object sender, EventArgs e)
         {
             ActivitiSpinner.IsVisible = true;
             buttonsEnabled(false);
@@ -238,7 +238,7 @@ namespace ALRIREL.Vista
             inputDesc.Text = "";
             inputOtro.Text = "";
             input_periodo.Text = "";
-            evaluacionSelecionada = new Evaluacion();
+            evaluacionSelecionada = new Negocio.Evaluacion();
             Popups.Involucrados.lstInvolucrados = new List<Persona>();
             lstInvol = new List<Persona>();
             if (pickerProcesos.SelectedIndex > -1)
@@ -248,7 +248,7 @@ namespace ALRIREL.Vista
                 inputcategoria.Text = "";
                 input_periodo.Text = "";
                 lstEvalPerEval = new List<EvaluacionPersonaEvaluado>();
-                lstEval = new List<Evaluacion>();
+                lstEval = new List<Negocio.Evaluacion>();
                 pickerProcesos.SelectedIndex = -1;
 
 
@@ -407,7 +407,7 @@ namespace ALRIREL.Vista
             Negocio.Compromiso comp = (Negocio.Compromiso)e.SelectedItem;
 
 
-            Evaluacion evalComp = new Evaluacion();
+            Negocio.Evaluacion evalComp = new Negocio.Evaluacion();
             evalComp.idEvaluacion = comp.evaluacionPersona.id.idEvaluacionPersona;
 
             evalComp = await ser.EvaluacionById(ser.Serializar(evalComp));
@@ -442,7 +442,7 @@ namespace ALRIREL.Vista
             buttonsEnabled(true);
         }
 
-        private async void Click_Proceso(object sender, SelectedItemChangedEventArgs e)
+        private async void Click_Proceso(object sender, EventArgs e)
         {
             //Spinner visible
             ActivitiSpinner.IsVisible = true;
@@ -460,7 +460,7 @@ namespace ALRIREL.Vista
                         pickerEvaluaciones.SelectedIndex = -1;
                         inputcategoria.Text = "";
                         lstEvalPerEval = new List<EvaluacionPersonaEvaluado>();
-                        lstEval = new List<Evaluacion>();
+                        lstEval = new List<Negocio.Evaluacion>();
                     }
 
                     procesoSeleccionado = (Proceso)pickerProcesos.SelectedItem;
@@ -473,7 +473,7 @@ namespace ALRIREL.Vista
                     lstEvalPerEval = tmpBusca;
                     foreach (var item in lstEvalPerEval)
                     {
-                        Evaluacion evalTMP = new Evaluacion();
+                        Negocio.Evaluacion evalTMP = new Negocio.Evaluacion();
                         evalTMP.idEvaluacion = item.id.idEvaluacionPersonaEvaluados;
                         evalTMP = await ser.EvaluacionById(ser.Serializar(evalTMP));
                         lstEval.Add(evalTMP);
@@ -498,13 +498,13 @@ namespace ALRIREL.Vista
             buttonsEnabled(true);
         }
 
-        private async Task Click_Evaluacion(object sender, SelectedItemChangedEventArgs e)
+        private async void Click_Evaluacion(object sender, EventArgs e)
         {
             try
             {
                 if (pickerEvaluaciones.SelectedItem != null)
                 {
-                    evaluacionSelecionada = (Evaluacion)pickerEvaluaciones.SelectedItem;
+                    evaluacionSelecionada = (Negocio.Evaluacion)pickerEvaluaciones.SelectedItem;
                     inputcategoria.Text = evaluacionSelecionada.nombre;
                 }
                 else

@@ -446,7 +446,7 @@ namespace ALRIREL.Vista
             return lstEval;
         }
 
-        async void Click_Proceso(object sender, SelectedItemChangedEventArgs e)
+        async void Click_Proceso(object sender, EventArgs e)
         {
             MostrarSpinner(true);
             EnableButtons(false);

@@ -71,7 +71,7 @@ namespace ALRIREL.Vista
             }
         }
 
-        async Task Click_Alerta(object sender, EventArgs e)
+        async void Click_Alerta(object sender, EventArgs e)
         {
             indicator.IsRunning = true;
             indicator.IsVisible = true;

@@ -94,7 +94,7 @@ namespace ALRIREL.Vista
                         
         }
 
-        async Task Click_Alerta(System.Object sender, System.EventArgs e)
+        async void Click_Alerta(System.Object sender, System.EventArgs e)
         {
 
             if (inputNotif.Text != null){

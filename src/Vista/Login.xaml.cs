@@ -23,6 +23,8 @@ namespace ALRIREL.Vista
         public static Perfil perfilPersona = new Perfil();
         public static List<Empresa> empresasUser;
         public static string TokenMovil;
+        // Perfiles de usuario: los id que VistaPerfilada distingue
+        public enum PerfilEnum { Gerente = 1, Jefe = 2, Trabajador = 3, RRHH = 4 }
         HttpClient client = new HttpClient();
         Service serv = new Service();
 
@@ -114,7 +116,7 @@ namespace ALRIREL.Vista
                 {
                     foreach (Empresa emp2 in empresasUser)
                     {
-                        emp.id = emp2.id;
+                        emp = emp2;
                         string jsonRutIdEmpresa = String.Format("{{ \"rut\": {0} , \"idEmpresa\" : {1} }}", user.rut, emp2.id);
                         perfilPersona = await serv.PerfilPersona(jsonRutIdEmpresa);
                         VistaPerfilada();
@@ -153,7 +155,7 @@ namespace ALRIREL.Vista
 
         }
         // Informar de empresa seleccionada:
-        private async Task SelectedItem(object sender, SelectedItemChangedEventArgs sel)
+        private async void SelectedItem(object sender, EventArgs sel)
         {
             emp = (Empresa)pikerEmpresas.SelectedItem;
 

@@ -1,7 +1,4 @@
 using Newtonsoft.Json;
-using ALRIREL.Datos;
-using ALRIREL.Model;
-using ALRIREL.Services;
 using SQLite;
 using System;
 using System.Linq;

@@ -1,5 +1,3 @@
-using ALRIREL.Vista.Bandeja;
-using ALRIREL.Vista.Evaluacion;
 using SQLite;
 using System;
 using System.Diagnostics;
@@ -42,7 +40,7 @@ namespace ALRIREL.Vista
             Navigation.PushAsync(CambiarSesión);
         }
 
-        void Click_Perfil()
+        void Click_Perfil(object sender, EventArgs e)
         {
             var PerfilPage = new MyPerfil();
             Navigation.PushAsync(PerfilPage);

@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.Linq;
-using ALRIREL.Vistas;
 using SQLite;
 using Xamarin.Forms;
 

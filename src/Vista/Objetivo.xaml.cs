@@ -435,7 +435,7 @@ namespace ALRIREL.Vista
             List<TipoObjetivo> lstTipOb = await ser.getTipoObjetivoAll(ser.Serializar(empTMP));
             if (lstTipOb != null)
             {
-                if (perfilUser.idPerfil != 1 || perfilUser.idPerfil != 4)
+                if (perfilUser.idPerfil != 1 && perfilUser.idPerfil != 4)
                 {
                     lstTipOb.RemoveAt(1);
                 }
@@ -460,7 +460,7 @@ namespace ALRIREL.Vista
             btAgregarMeta.IsVisible = isEnabled;
         }
 
-        private async Task Click_Agregar(object sender, EventArgs e)
+        private async void Click_Agregar(object sender, EventArgs e)
         {
             MostrarSpinner(true);
             buttonsHabilitar(false);
@@ -495,7 +495,7 @@ namespace ALRIREL.Vista
             LimpiarControles();
         }
 
-        private async Task Click_Cancelar(object sender, EventArgs e)
+        private async void Click_Cancelar(object sender, EventArgs e)
         {
             MostrarSpinner(true);
             buttonsHabilitar(false);
@@ -528,14 +528,14 @@ namespace ALRIREL.Vista
 
         }
 
-        private async Task Click_Cancelar_Envio_Objecion(object sender, EventArgs e)
+        private async void Click_Cancelar_Envio_Objecion(object sender, EventArgs e)
         {
 
             await MostrarGrillaObjetivos();
 
         }
 
-        private async Task Click_enviar_Objecion(object sender, EventArgs e)
+        private async void Click_enviar_Objecion(object sender, EventArgs e)
         {
             Objecion objecionObjetivo = new Objecion();
             MostrarSpinner(true);
@@ -619,7 +619,7 @@ namespace ALRIREL.Vista
             buttonsHabilitar(true);
         }
 
-        private async Task Click_Finalizar(object sender, EventArgs e)
+        private async void Click_Finalizar(object sender, EventArgs e)
         {
             MostrarSpinner(true);
             buttonsHabilitar(false);
@@ -751,7 +751,7 @@ namespace ALRIREL.Vista
             }
         }
 
-        private async Task Click_Aceptar(object sender, EventArgs e)
+        private async void Click_Aceptar(object sender, EventArgs e)
         {
             MostrarSpinner(true);
             buttonsHabilitar(false);
@@ -942,7 +942,7 @@ namespace ALRIREL.Vista
 
         }
 
-        private void Click_Agregar_Meta(EventArgs sender, object o)
+        private void Click_Agregar_Meta(object sender, EventArgs o)
         {
             int id = stackMetas.Children.Count + 1;
             stackMetaTMP = new StackLayout

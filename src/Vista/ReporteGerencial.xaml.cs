@@ -12,12 +12,12 @@ namespace ALRIREL.Vista
     {
         Service serv = new Service();
         Proceso procesoSeleccionado;
-        Evaluacion evaluacionSelecionada;
+        Negocio.Evaluacion evaluacionSelecionada;
         List<Switch> lstSw = new List<Switch>();
         List<CentroCosto> lstCC = new List<CentroCosto>();
         CentroCostoEvaluacion CcEval = new CentroCostoEvaluacion();
         List<Proceso> lstProcesos = new List<Proceso>();
-        List<Evaluacion> lstEvaluacion = new List<Evaluacion>();
+        List<Negocio.Evaluacion> lstEvaluacion = new List<Negocio.Evaluacion>();
         List<ReportPorcCumplimientoEvalArea> lstCcReports = new List<ReportPorcCumplimientoEvalArea>();
         String jsonRutIdEmpresa = String.Format("{{ \"rut\": \"{0}\" , \"idEmpresa\" : \"{1}\" }}", Login.user.rut,Login.emp.id);
 
@@ -54,7 +54,7 @@ namespace ALRIREL.Vista
             indicator.IsVisible = false;
         }
 
-        async void Click_Proceso(object sender, SelectedItemChangedEventArgs e)
+        async void Click_Proceso(object sender, EventArgs e)
         {
             indicator.IsRunning = true;
             indicator.InputTransparent = true;
@@ -80,9 +80,9 @@ namespace ALRIREL.Vista
             indicator.IsVisible = false;
         }
 
-        async void Click_Evaluacion(object sender, SelectedItemChangedEventArgs e) 
+        async void Click_Evaluacion(object sender, EventArgs e) 
         {
-            evaluacionSelecionada = (Evaluacion)pickerEvaluaciones.SelectedItem;
+            evaluacionSelecionada = (Negocio.Evaluacion)pickerEvaluaciones.SelectedItem;
             if (stackAreasPrincipal.Children.Count > 0) 
             {
                 limpiarFrame();

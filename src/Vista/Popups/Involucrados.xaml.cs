@@ -201,7 +201,7 @@ namespace ALRIREL.Vista.Popups
             Indicator.IsVisible = false;
             return personasInvolucradasUsuario;
         }
-        private async Task searchButtonPressed(object sender, EventArgs e)
+        private async void searchButtonPressed(object sender, EventArgs e)
         {
             await this.listarResultadosBuscador();
         }

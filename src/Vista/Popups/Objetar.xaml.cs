@@ -26,7 +26,7 @@ namespace ALRIREL.Vista.Popups
            
         }
 
-        private async Task Click_Cancelar(object sender, EventArgs e)
+        private async void Click_Cancelar(object sender, EventArgs e)
         {
             await Navigation.PopPopupAsync();
         }

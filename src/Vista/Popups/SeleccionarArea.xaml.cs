@@ -30,7 +30,7 @@ namespace ALRIREL.Vista.Popups
         /// Copies the master switch's new state onto every area switch, so turning it off also
         /// clears any areas the user picked one by one.
         /// </summary>
-        private void Click_TodasAreas(object sender, SelectedItemChangedEventArgs e)
+        private void Click_TodasAreas(object sender, ToggledEventArgs e)
         {
             if (swTodasAreas.IsToggled)
             {
