@@ -149,6 +149,7 @@ namespace ALRIREL.Vista
             catch (Exception exception)
             {
                 ActivitiSpinner.IsRunning = false;
+                user = new Persona(); // una clave rechazada deja user en null: el siguiente intento parte de cero
                 await DisplayAlert("Error", "Error de Autenticación", "Volver");
             }
             bloquear(true);
