@@ -46,6 +46,7 @@ namespace ALRIREL.Vista.Popups
             {
                 lstInvolucrados = await GetInvolucrados(nombrePantalla);
                 CargarResumenInvol(lstInvolucrados);
+                lstPersonasResumengGeneral = lstInvolucrados;
             }
         }
         private void CargarResumenInvol(List<Persona> personasCargaResumen)

@@ -1,0 +1,12 @@
+#!/usr/bin/env bash
+# Inicia el servidor de reemplazo (stubs/EncuestaSrv) en 127.0.0.1:8080 y la app en el teléfono de
+# reemplazo (stubs/Telefono), que lee las acciones desde la terminal. Al salir de la app, el servidor se cierra.
+set -euo pipefail
+cd "$(dirname "$0")"
+dotnet build Inicio/ALRIREL.Inicio.csproj -v q -nologo >/dev/null
+dotnet build stubs/EncuestaSrv/EncuestaSrv.csproj -v q -nologo >/dev/null
+dotnet stubs/EncuestaSrv/bin/Debug/net10.0/EncuestaSrv.dll >/dev/null &
+SERVIDOR=$!
+trap 'kill $SERVIDOR 2>/dev/null' EXIT
+until (exec 3<>/dev/tcp/127.0.0.1/8080) 2>/dev/null; do sleep 0.2; done
+ALRIREL_IP=127.0.0.1 dotnet Inicio/bin/Debug/net10.0/ALRIREL.Inicio.dll
