@@ -55,8 +55,8 @@ namespace Dispositivo
         public override void Post(SendOrPostCallback d, object estado)
         {
             Interlocked.Increment(ref pendientes);
-            if (!cola.TryAdd(() => d(estado)))
-                Interlocked.Decrement(ref pendientes);
+            try { cola.Add(() => d(estado)); }
+            catch (InvalidOperationException) { Interlocked.Decrement(ref pendientes); } // teléfono apagado: el trabajo se pierde
         }
 
         public override void Send(SendOrPostCallback d, object estado) => Invocar(() => { d(estado); return 0; });

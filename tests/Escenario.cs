@@ -1,0 +1,53 @@
+// Base de las pruebas: la App real en el teléfono de reemplazo, con Service apuntando (ALRIREL_IP)
+// al servidor de reemplazo en 127.0.0.1; servidor vuelto a su semilla y SQLite nuevo en cada prueba.
+using System;
+using System.IO;
+using Dispositivo;
+using EncuestaSrv;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ALRIREL.Tests
+{
+    public abstract class Escenario : IDisposable
+    {
+        static readonly ServidorEncuestas servidor = Arrancar();
+        protected readonly Telefono tel = new Telefono();
+        protected readonly string rutaBD = Path.Combine(Path.GetTempPath(), "alrirel-" + Guid.NewGuid().ToString("N") + ".db3");
+
+        static ServidorEncuestas Arrancar()
+        {
+            string ip = Environment.GetEnvironmentVariable("ALRIREL_IP") ?? "127.0.0.1";
+            Environment.SetEnvironmentVariable("ALRIREL_IP", ip);
+            var s = new ServidorEncuestas("http://" + ip + ":8080/encuestasrv/");
+            s.Iniciar();
+            return s;
+        }
+
+        protected Escenario()
+        {
+            servidor.Reiniciar();
+        }
+
+        protected void Abrir() => tel.Iniciar(() => new App(rutaBD));
+
+        /// <summary>Abre la app y entra con el rut-dv y la clave dados.</summary>
+        protected void Ingresar(string rut, string clave)
+        {
+            Abrir();
+            tel.Escribir("entryUser", rut);
+            tel.Escribir("entryPass", clave);
+            tel.Presionar("btnIngresar");
+        }
+
+        protected string Pantalla => tel.Pantalla();
+
+        public void Dispose()
+        {
+            Assert.Empty(tel.Excepciones);
+            tel.Dispose();
+            File.Delete(rutaBD);
+        }
+    }
+}
