@@ -12,7 +12,7 @@ namespace ALRIREL.Tests
 {
     public abstract class Escenario : IDisposable
     {
-        static readonly ServidorEncuestas servidor = Arrancar();
+        protected static readonly ServidorEncuestas servidor = Arrancar();
         protected readonly Telefono tel = new Telefono();
         protected readonly string rutaBD = Path.Combine(Path.GetTempPath(), "alrirel-" + Guid.NewGuid().ToString("N") + ".db3");
 
@@ -28,6 +28,9 @@ namespace ALRIREL.Tests
         protected Escenario()
         {
             servidor.Reiniciar();
+            // un proceso nuevo de la app parte sin usuario ni empresa
+            Vista.Login.user = new Negocio.Persona();
+            Vista.Login.emp = new Negocio.Empresa();
         }
 
         protected void Abrir() => tel.Iniciar(() => new App(rutaBD));

@@ -6,13 +6,127 @@ namespace ALRIREL.Tests
 {
     public class InicioSesionTests : Escenario
     {
+        Credenciales[] Sesiones()
+        {
+            using var conn = new SQLite.SQLiteConnection(rutaBD);
+            conn.CreateTable<Credenciales>();
+            return conn.Table<Credenciales>().ToArray();
+        }
+
+        [Theory]
+        [InlineData("11111111-1", "gerente1", "NavigationBottom")]
+        [InlineData("66666666-6", "jefe6", "MenuJefe")]
+        [InlineData("33333333-3", "trabajador3", "MenuTrabajador")]
+        [InlineData("44444444-4", "admin4", "NavigationBottom")]
+        public void Ingresar_lleva_al_menu_del_perfil_y_guarda_la_sesion(string rut, string clave, string menu)
+        {
+            Ingresar(rut, clave);
+            Assert.Contains("(" + menu + ")", Pantalla);
+            Assert.Equal(int.Parse(rut.Split('-')[0]), Sesiones().Single().user);
+        }
+
         [Fact]
-        public void Ingresar_lleva_al_menu_del_perfil_y_guarda_la_sesion()
+        public void Credenciales_malas_muestran_el_error_y_luego_se_puede_entrar()
+        {
+            Abrir();
+            foreach (var (rut, clave) in new[] { ("33333333-3", "otra"), ("333333333", "trabajador3"), ("33333333-3", null) })
+            {
+                tel.Escribir("entryUser", rut);
+                tel.Escribir("entryPass", clave);
+                tel.Presionar("btnIngresar");
+                Assert.Equal("Error: Error de Autenticación  [Volver]", tel.Alerta);
+                tel.ResponderAlerta("Volver");
+                Assert.Contains("(Login)", Pantalla);
+            }
+            tel.Escribir("entryPass", "trabajador3");
+            tel.Presionar("btnIngresar");
+            Assert.Contains("(MenuTrabajador)", Pantalla);
+        }
+
+        [Fact]
+        public void Al_iniciar_una_sesion_guardada_aceptada_va_directo_al_menu()
         {
             Ingresar("33333333-3", "trabajador3");
+            Abrir();
             Assert.Contains("(MenuTrabajador)", Pantalla);
-            using var conn = new SQLite.SQLiteConnection(rutaBD);
-            Assert.Equal(33333333, conn.Table<Credenciales>().Single().user);
+        }
+
+        [Fact]
+        public void Al_iniciar_una_sesion_guardada_rechazada_se_borra_y_se_ve_el_formulario()
+        {
+            Ingresar("33333333-3", "trabajador3");
+            servidor.Reiniciar();
+            Abrir();
+            Assert.Contains("Entry entryUser", Pantalla);
+            Assert.Empty(Sesiones());
+        }
+
+        [Fact]
+        public void Con_varias_empresas_se_elige_y_se_cambia_de_empresa()
+        {
+            Ingresar("22222222-2", "jefe2");
+            Assert.Contains("(CambiarSesion)", Pantalla);
+            tel.Elegir("pickerEmpresa", "Servicios Andinos Ltda.");
+            tel.Presionar("btnCambioSeSion");
+            Assert.Contains("(NavigationBottom)", Pantalla);
+            Assert.Equal(2, Sesiones().Single().idEmpresa);
+
+            tel.Presionar("toolCambEmpre");
+            tel.Elegir("pickerEmpresa", "Alimentos del Sur S.A.");
+            tel.Presionar("btnCambioSeSion");
+            Assert.Contains("(MenuJefe)", Pantalla);
+            Assert.Equal(1, Sesiones().Single().idEmpresa);
+        }
+
+        [Fact]
+        public void Recuperar_clave_abre_la_direccion_de_recuperacion()
+        {
+            Abrir();
+            tel.Presionar("btnRecuperarPw");
+            Assert.Equal("https://portal.example:8443/mantenedor/inicio.jsf", tel.UriAbierta);
+        }
+
+        [Fact]
+        public void Cerrar_sesion_borra_la_sesion_y_vuelve_al_login()
+        {
+            Ingresar("66666666-6", "jefe6");
+            tel.Presionar("toolLogOut");
+            Assert.Contains("Entry entryUser", Pantalla);
+            Assert.Empty(Sesiones());
+        }
+
+        [Fact]
+        public void Mi_perfil_muestra_nombre_completo_y_empresa()
+        {
+            Ingresar("33333333-3", "trabajador3");
+            tel.Presionar("toolProfile");
+            string pantalla = Pantalla;
+            Assert.Contains("nombrePersona: Camila Fernanda Soto Díaz", pantalla);
+            Assert.Contains("empresaPersona: Alimentos del Sur S.A.", pantalla);
+        }
+
+        [Fact]
+        public void Atras_en_el_login_y_en_los_menus_pregunta_si_salir()
+        {
+            Abrir();
+            tel.Atras();
+            Assert.Equal("Aviso: ¿Esta seguro quesea salir?  [Si]  [No]", tel.Alerta);
+            tel.ResponderAlerta("No");
+            foreach (var (rut, clave) in new[] { ("11111111-1", "gerente1"), ("66666666-6", "jefe6"), ("33333333-3", "trabajador3") })
+            {
+                Ingresar(rut, clave);
+                tel.Atras();
+                Assert.Equal("Aviso: ¿Esta seguro quesea salir?  [Si]  [No]", tel.Alerta);
+                tel.ResponderAlerta("No");
+                tel.Presionar("toolLogOut");
+            }
+        }
+
+        [Fact]
+        public void El_hash_MD5_de_la_clave_es_el_conocido()
+        {
+            Abrir();
+            Assert.Equal("900150983CD24FB0D6963F7D28E17F72", ((Login)tel.Pagina).CalculateMD5Hash("abc"));
         }
     }
 }

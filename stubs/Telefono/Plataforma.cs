@@ -49,8 +49,17 @@ namespace Dispositivo
 
         public bool EsActual => Thread.CurrentThread == hilo;
 
-        /// <summary>Nada en cola ni corriendo, y ninguna llamada HTTP en vuelo.</summary>
-        public bool Quieto => Volatile.Read(ref pendientes) == 0 && Red.EnVuelo == 0;
+        int operaciones; // métodos async void de la app aún sin terminar (esperan una llamada HTTP, p. ej.)
+
+        /// <summary>true mientras la app espera al usuario (una alerta abierta): sus async void pendientes no cuentan.</summary>
+        public Func<bool> EsperandoUsuario;
+
+        /// <summary>Nada en cola ni corriendo, ninguna llamada HTTP en vuelo y ningún async void a medias.</summary>
+        public bool Quieto => Volatile.Read(ref pendientes) == 0 && Red.EnVuelo == 0
+            && (Volatile.Read(ref operaciones) == 0 || EsperandoUsuario?.Invoke() == true);
+
+        public override void OperationStarted() => Interlocked.Increment(ref operaciones);
+        public override void OperationCompleted() => Interlocked.Decrement(ref operaciones);
 
         public override void Post(SendOrPostCallback d, object estado)
         {

@@ -32,6 +32,7 @@ namespace Dispositivo
         {
             servicios = new Servicios(hilo, uri => { UriAbierta = uri.ToString(); avisos.Add("(se abrió en el navegador: " + uri + ")"); });
             hilo.NoControlada += NoControlada;
+            hilo.EsperandoUsuario = () => alertas.Count > 0;
             hilo.Invocar(() => { servicios.Instalar(); return 0; });
             MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (pagina, alerta) =>
             {
