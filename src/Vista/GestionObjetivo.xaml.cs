@@ -97,7 +97,7 @@ namespace ALRIREL.Vista
         async void Click_Alerta(System.Object sender, System.EventArgs e)
         {
 
-            if (inputNotif.Text != null){
+            if (!string.IsNullOrEmpty(inputNotif.Text)){
 
                 if(pickerTrabajadores.ItemsSource != null)
                 {

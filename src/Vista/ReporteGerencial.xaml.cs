@@ -93,6 +93,7 @@ namespace ALRIREL.Vista
         void limpiarFrame() 
         {
             stackAreasPrincipal.Children.Clear();
+            lstSw.Clear();
         }
         
         async Task getCentrosCostoEmpresa() 

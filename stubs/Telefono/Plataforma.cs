@@ -121,8 +121,8 @@ namespace Dispositivo
             {
                 if (evento.Key == "System.Net.Http.HttpRequestOut.Start")
                     Interlocked.Increment(ref EnVuelo);
-                else if (evento.Key == "System.Net.Http.HttpRequestOut.Stop")
-                    Interlocked.Decrement(ref EnVuelo);
+                else if (evento.Key == "System.Net.Http.HttpRequestOut.Stop") // la continuación del await aún debe
+                    Task.Delay(200).ContinueWith(_ => Interlocked.Decrement(ref EnVuelo)); // llegar al hilo principal
             }
 
             public void OnCompleted() { }
