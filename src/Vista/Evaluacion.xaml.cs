@@ -47,8 +47,8 @@ namespace ALRIREL.Vista
             }
             foreach (var item in lstProces)
             {
-                jsonIdProcesoRutPersona = string.Format(@"{{ ""idProceso"": ""{0}"" , ""rut"" : ""{1}"" }}", item.idProceso, Login.user.rut);
-                List<ALRIREL.Negocio.EvaluacionPersonaEvaluado> evalsPerEval = await ser.getEvaluacionesProceso(jsonIdProcesoRutPersona);
+                string jsonProceso = string.Format(@"{{ ""idProceso"": ""{0}"" , ""rut"" : ""{1}"" }}", item.idProceso, Login.user.rut);
+                List<ALRIREL.Negocio.EvaluacionPersonaEvaluado> evalsPerEval = await ser.getEvaluacionesProceso(jsonProceso);
                 List<ALRIREL.Negocio.Evaluacion> lstEvalsTmp = new List<Negocio.Evaluacion>();
                 foreach (var eval in evalsPerEval)
                 {
