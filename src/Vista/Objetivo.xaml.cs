@@ -795,6 +795,7 @@ namespace ALRIREL.Vista
             lstEntryDetalleRealizado = new List<Entry>();
             lstEntry = new List<Entry>();
             Popups.Involucrados.lstInvolucrados = new List<Persona>();
+            lstInvolucrados = new List<Persona>();
         }
 
         public bool validarControles()

@@ -40,13 +40,12 @@ namespace ALRIREL.Vista.Popups
             if (listaInvolucradosActual.Count != 0) //Si existen involucrados agregados en la pantalla
             {
                 CargarResumenInvol(lstInvolucrados);
-                lstPersonasResumengGeneral = lstInvolucrados;
+                lstPersonasResumengGeneral = new List<Persona>(lstInvolucrados);
             }
             else
             {
-                lstInvolucrados = await GetInvolucrados(nombrePantalla);
-                CargarResumenInvol(lstInvolucrados);
-                lstPersonasResumengGeneral = lstInvolucrados;
+                lstPersonasResumengGeneral = await GetInvolucrados(nombrePantalla);
+                CargarResumenInvol(lstPersonasResumengGeneral);
             }
         }
         private void CargarResumenInvol(List<Persona> personasCargaResumen)
