@@ -1,7 +1,9 @@
 // Base de las pruebas: la App real en el teléfono de reemplazo, con Service apuntando (ALRIREL_IP)
 // al servidor de reemplazo en 127.0.0.1; servidor vuelto a su semilla y SQLite nuevo en cada prueba.
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using Dispositivo;
 using EncuestaSrv;
 using Xunit;
@@ -45,6 +47,17 @@ namespace ALRIREL.Tests
         }
 
         protected string Pantalla => tel.Pantalla();
+
+        /// <summary>Relee la pantalla hasta que muestre (o deje de mostrar) el texto, 10 s como mucho, y la devuelve:
+        /// lo que una página carga sin que nadie lo espere puede llegar un poco después.</summary>
+        protected string Ver(string texto, bool aparece = true)
+        {
+            string p = Pantalla;
+            for (var t = Stopwatch.StartNew(); p.Contains(texto) != aparece && t.ElapsedMilliseconds < 10000; p = Pantalla)
+                Thread.Sleep(100);
+            Assert.True(p.Contains(texto) == aparece, (aparece ? "No se ve: " : "Se ve: ") + texto + "\n" + p);
+            return p;
+        }
 
         public void Dispose()
         {

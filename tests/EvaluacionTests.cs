@@ -11,15 +11,6 @@ namespace ALRIREL.Tests
     {
         const string Desempeno = "Evaluación de desempeño", Clima = "Encuesta de clima laboral", Enviada = "Evaluación enviada correctamente!";
 
-        /// <summary>La pantalla, una vez que muestra texto (lo que carga de la red puede llegar un poco después).</summary>
-        string Ver(string texto)
-        {
-            string p = Pantalla;
-            for (int i = 0; i < 60 && !p.Contains(texto); i++) { Thread.Sleep(50); p = Pantalla; }
-            Assert.Contains(texto, p);
-            return p;
-        }
-
         string Popup(string texto)
         {
             string p = Ver(texto);

@@ -13,14 +13,6 @@ namespace ALRIREL.Tests
 {
     public class GestionTests : Escenario
     {
-        // El teléfono puede dar la app por quieta entre una respuesta HTTP y su continuación: se espera lo que debe (o no) verse.
-        string Ver(string texto, bool aparece = true)
-        {
-            string p;
-            for (int i = 0; (p = Pantalla).Contains(texto) != aparece && i < 60; i++) Thread.Sleep(50);
-            return p;
-        }
-
         void Entrar(string rut, string clave) { Ingresar(rut, clave); Ver("cargando", false); Ver("Bandeja"); }
 
         void Tocar(string vista) { tel.Tocar(vista); Ver("cargando", false); }

@@ -13,16 +13,6 @@ namespace ALRIREL.Tests
         // Un proceso nuevo de la app parte con esta lista vacía (ver Segundo_objetivo_...).
         public ObjetivoTests() => Vista.Objetivo.lstInvolucrados = new();
 
-        // Espera (hasta 10 s) a que la pantalla muestre, o deje de mostrar, el texto; la devuelve.
-        string Ver(string texto, bool esta = true)
-        {
-            string p = Pantalla;
-            for (var t = Stopwatch.StartNew(); p.Contains(texto) != esta && t.ElapsedMilliseconds < 10000; p = Pantalla)
-                Thread.Sleep(100);
-            Assert.True(p.Contains(texto) == esta, (esta ? "No se ve: " : "Se ve: ") + texto + "\n" + p);
-            return p;
-        }
-
         void Evaluar(string pestana = "tabObje")
         {
             Ver("areaEval");
