@@ -5,8 +5,11 @@ set -euo pipefail
 cd "$(dirname "$0")"
 dotnet build Inicio/ALRIREL.Inicio.csproj -v q -nologo >/dev/null
 dotnet build stubs/EncuestaSrv/EncuestaSrv.csproj -v q -nologo >/dev/null
-dotnet stubs/EncuestaSrv/bin/Debug/net10.0/EncuestaSrv.dll >/dev/null &
+SALIDA=$(mktemp)
+dotnet stubs/EncuestaSrv/bin/Debug/net10.0/EncuestaSrv.dll >"$SALIDA" &
 SERVIDOR=$!
-trap 'kill $SERVIDOR 2>/dev/null' EXIT
-until (exec 3<>/dev/tcp/127.0.0.1/8080) 2>/dev/null; do sleep 0.2; done
+trap 'kill $SERVIDOR 2>/dev/null; rm -f "$SALIDA"' EXIT
+# Espera la línea que el servidor escribe al terminar Iniciar(), sin conectarse a él mientras arranca;
+# si el servidor termina antes (p. ej. el puerto está tomado), su error ya quedó en la terminal.
+until grep -q "encuestasrv escuchando" "$SALIDA"; do kill -0 $SERVIDOR 2>/dev/null || exit 1; sleep 0.2; done
 ALRIREL_IP=127.0.0.1 dotnet Inicio/bin/Debug/net10.0/ALRIREL.Inicio.dll

@@ -88,7 +88,6 @@ namespace ALRIREL.Tests
             Ver("1 | " + Desempeno);
         }
 
-        // Falla hoy: CargarProcesos (que Volver llama) deja jsonIdProcesoRutPersona en el último proceso de la empresa.
         [Fact]
         public void Volver_y_responder_otra_deja_abiertas_las_demas_del_proceso()
         {
@@ -139,9 +138,17 @@ namespace ALRIREL.Tests
             tel.Presionar("btnFinalizar");
             Popup("Tu compromiso se envió correctamente");
             Ver("2 | Curso de Excel avanzado | Económico | 30/06/2099");
-            var creado = (await new Service().CompromisosPersonaInvolucrada("{ \"rut\": \"33333333\", \"idEmpresa\": \"1\" }"))
-                .Single(c => c.descripcion == "Curso de Excel avanzado");
-            Assert.Equal(new[] { 11111111, 22222222 }, creado.personas.Select(x => x.rut).OrderBy(x => x));
+            tel.Tocar("btn_Agregar"); // otro en la misma visita, sin tocar el switch: el formulario nuevo parte sin recurso
+            LlenarCompromiso("Visitar clientes en regiones");
+            tel.Presionar("btnInvolucrados");
+            Ver("Jorge Luis González");
+            tel.Presionar("btnFinalizar");
+            tel.Presionar("btnFinalizar");
+            Popup("Tu compromiso se envió correctamente");
+            Ver("3 | Visitar clientes en regiones |  | ");
+            var creados = (await new Service().CompromisosPersonaInvolucrada("{ \"rut\": \"33333333\", \"idEmpresa\": \"1\" }")).Where(c => c.idCompromiso > 1);
+            Assert.Equal(2, creados.Count());
+            Assert.All(creados, c => Assert.Equal(new[] { 11111111, 22222222 }, c.personas.Select(x => x.rut).OrderBy(x => x)));
             tel.Presionar("toolLogOut");
             Ingresar("44444444-4", "admin4");
             Ver("1 | Se solicitó un recurso económico para un compromiso en Alimentos del Sur");

@@ -257,6 +257,7 @@ namespace ALRIREL.Vista
 
             }
             pickerTipoRec.SelectedIndex = 0;
+            swRec.IsToggled = false;
             PickerVenc.Date = DateTime.Now;
         }
         private bool ValidarFormulario()
