@@ -59,6 +59,14 @@ namespace ALRIREL.Tests
             return p;
         }
 
+        /// <summary>Hace las acciones con el servidor detenido, como sin red, y lo vuelve a levantar.</summary>
+        protected void SinServidor(Action acciones)
+        {
+            servidor.Detener();
+            try { acciones(); }
+            finally { servidor.Iniciar(); }
+        }
+
         public void Dispose()
         {
             Assert.Empty(tel.Excepciones);

@@ -107,6 +107,37 @@ namespace ALRIREL.Tests
         }
 
         [Fact]
+        public void Evaluar_muestra_los_procesos_de_quien_entro_despues()
+        {
+            Pestana("tabObje");
+            tel.Presionar("toolLogOut");
+            Ingresar("66666666-6", "jefe6");
+            Ver("areaEval");
+            tel.Tocar("areaEval");
+            Assert.Contains("{1) Evaluación Anual}", Ver("Evaluación Anual"));
+        }
+
+        [Fact]
+        public void Sin_conexion_evaluar_y_compromisos_avisan_el_error()
+        {
+            Pestana("tabEval");
+            ElegirProceso();
+            AbrirEvaluacion(1);
+            SinServidor(() =>
+            {
+                tel.Presionar("btnVolver");
+                Popup("Ocurrio un error al cargar evaluaciones del proceso!");
+                Popup("Ocurrio un error al cargar procesos");
+                tel.Presionar("tabEval");
+                Popup("Ocurrio un error al cargar procesos");
+            });
+            tel.Presionar("tabCompro");
+            Ver("1 | Completar curso");
+            SinServidor(() => tel.Fila("dgCompromisos", 1));
+            Popup("Error al cargar el compromiso");
+        }
+
+        [Fact]
         public void Compromisos_se_listan_con_su_recurso_y_se_abren_solo_lectura()
         {
             Pestana("tabCompro");
@@ -126,6 +157,8 @@ namespace ALRIREL.Tests
             Pestana("tabCompro");
             Ver("1 | Completar curso");
             tel.Tocar("btn_Agregar");
+            tel.Elegir("pickerProcesos", "Proceso 2019"); // y luego otro proceso sin elegir evaluación
+            Ver("1) Autoevaluación 2019");
             LlenarCompromiso("Curso de Excel avanzado");
             tel.PonerFecha("PickerVenc", new DateTime(2099, 6, 30));
             tel.Alternar("swRec");

@@ -71,6 +71,11 @@ namespace ALRIREL.Tests
             p = Ver("No posees subordinados para alertar");
             Assert.Contains("No posees subordinados para alertar", p);
             Assert.Contains("btn_Alerta: [Alertar] (deshabilitado)", p);
+            tel.Presionar("tabGestObjet");
+            Ver("cargando", false);
+            tel.Escribir("inputNotif", "Actualicen sus logros");
+            tel.Presionar("btn_Alerta");
+            Assert.Contains("Ocurrio un error al notificar", Ver("lblMensaje"));
         }
 
         [Fact]
@@ -153,6 +158,24 @@ namespace ALRIREL.Tests
             Ver("lblMensaje");
             Assert.Contains("Alerta gerencial: el área Bodega", await Mensajes(55555555));
             Assert.DoesNotContain("Alerta gerencial", await Mensajes(99999999));
+        }
+
+        [Fact]
+        public void Sin_conexion_reporte_y_gestion_avisan_el_error()
+        {
+            Reporte("Evaluación de desempeño");
+            tel.Alternar("2");
+            SinServidor(() =>
+            {
+                tel.Tocar("Alertar áreas");
+                Assert.Contains("Ocurrió error al alertar las áreas", Ver("lblMensaje"));
+                tel.Tocar("btnOk");
+                tel.Tocar("areaGest");
+                Assert.Contains("Ocurrio un error al cargar la gestión de evaluaciones", Ver("lblMensaje"));
+                tel.Tocar("btnOk");
+                tel.Presionar("btn_Alerta");
+                Assert.Contains("Ocurrio un error al notificar", Ver("lblMensaje"));
+            });
         }
 
         static int Edad(int anio, int mes, int dia) =>

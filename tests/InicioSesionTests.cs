@@ -1,3 +1,6 @@
+using System;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using ALRIREL.Vista;
 using Xunit;
@@ -76,6 +79,13 @@ namespace ALRIREL.Tests
             tel.Presionar("btnCambioSeSion");
             Assert.Contains("(MenuJefe)", Pantalla);
             Assert.Equal(1, Sesiones().Single().idEmpresa);
+
+            tel.Presionar("toolLogOut"); // un trabajador con dos empresas
+            Ingresar("12121212-9", "trabajador12");
+            tel.Elegir("pickerEmpresa", "Alimentos del Sur S.A.");
+            tel.Presionar("btnCambioSeSion");
+            tel.Presionar("toolCambEmpre");
+            Assert.Contains("(CambiarSesion)", Pantalla);
         }
 
         [Fact]
@@ -120,6 +130,24 @@ namespace ALRIREL.Tests
                 tel.ResponderAlerta("No");
                 tel.Presionar("toolLogOut");
             }
+        }
+
+        [Fact]
+        public void Atras_y_Si_cierra_la_app()
+        {
+            // La app como la arranca iniciar.sh, en su propio proceso: al cerrarse no se lleva las pruebas.
+            string dll = Path.Combine(AppContext.BaseDirectory.Replace(Path.Combine("tests", "bin"), Path.Combine("Inicio", "bin")), "ALRIREL.Inicio.dll");
+            var inicio = new ProcessStartInfo("dotnet", dll) { RedirectStandardInput = true, RedirectStandardOutput = true };
+            inicio.Environment["XDG_DATA_HOME"] = Path.Combine(Path.GetTempPath(), "alrirel-" + Guid.NewGuid().ToString("N"));
+            using var app = Process.Start(inicio);
+            app.OutputDataReceived += (s, e) => { };
+            app.BeginOutputReadLine();
+            app.StandardInput.WriteLine("atras");
+            app.StandardInput.WriteLine("responder Si");
+            app.StandardInput.Flush();
+            bool cerro = app.WaitForExit(30000);
+            if (!cerro) app.Kill();
+            Assert.True(cerro, "La app sigue abierta tras responder Si");
         }
 
         [Fact]

@@ -47,9 +47,9 @@ namespace ALRIREL.Negocio
         {
             var jsonSerializerSettings = new JsonConverter[1];
 
-            // MM-dd-yyyy puts the month first, and hh is the 12-hour hour with no AM or PM marker,
-            // so a time of 14:30:00 is written as 02:30:00.
-            jsonSerializerSettings[0] = new IsoDateTimeConverter { DateTimeFormat = "MM-dd-yyyy hh:mm:ss" };
+            // MM-dd-yyyy puts the month first, and HH is the 24-hour hour, so a time of 14:30:00
+            // is written as 14:30:00.
+            jsonSerializerSettings[0] = new IsoDateTimeConverter { DateTimeFormat = "MM-dd-yyyy HH:mm:ss" };
 
             // The nested Empresa and every Contrato are written too, and their dates pass through
             // the same converter. If a contract points back to this same instance, Json.NET's

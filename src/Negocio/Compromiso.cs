@@ -1,7 +1,7 @@
 /*
  * Represents a commitment with a due date, a description, an owner, linked people, the person
  * evaluation it belongs to and its resources, and converts it to and from JSON. Both directions
- * use the same month-first 12-hour date converter, so text written by Serializar parses back
+ * use the same month-first 24-hour date converter, so text written by Serializar parses back
  * through the string constructor. The parameterless constructor fills empty defaults through Init.
  * The string constructor parses into a temporary instance and copies its values over.
  */
@@ -46,7 +46,7 @@ namespace ALRIREL.Negocio
         {
             var des =
                 JsonConvert.DeserializeObject<Compromiso>(json,
-                    new JsonConverter[] { new IsoDateTimeConverter { DateTimeFormat = "MM-dd-yyyy hh:mm:ss" } });
+                    new JsonConverter[] { new IsoDateTimeConverter { DateTimeFormat = "MM-dd-yyyy HH:mm:ss" } });
             this.idCompromiso = des.idCompromiso;
             this.persona = des.persona;
             this.personas = des.personas;
@@ -61,11 +61,10 @@ namespace ALRIREL.Negocio
         //-------------------------------------------------------------------------
         public string Serializar()
         {
-            // The hh in this format is the 12-hour hour with no AM or PM marker, so 14:30:00 is
-            // written as 02:30:00.
+            // The HH in this format is the 24-hour hour, so 14:30:00 is written as 14:30:00.
             var jsonSerializerSettings = new JsonConverter[1];
 
-            jsonSerializerSettings[0] = new IsoDateTimeConverter { DateTimeFormat = "MM-dd-yyyy hh:mm:ss" };
+            jsonSerializerSettings[0] = new IsoDateTimeConverter { DateTimeFormat = "MM-dd-yyyy HH:mm:ss" };
 
             return JsonConvert.SerializeObject(this, jsonSerializerSettings);
         }

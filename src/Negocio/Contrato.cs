@@ -1,6 +1,6 @@
 /*
  * Describes a contract that links a person, a profile, a cost centre and a company, with its load,
- * creation, start and end dates. It serializes to JSON with the month-first 12-hour date format.
+ * creation, start and end dates. It serializes to JSON with the month-first 24-hour date format.
  * Init sets only the id, so all dates and every linked object start null and are written as JSON
  * null until assigned.
  */
@@ -39,7 +39,7 @@ namespace ALRIREL.Negocio
 
             // With hh, a 14:30:00 start date is written as 02:30:00, because no AM or PM marker is
             // added.
-            jsonSerializerSettings[0] = new IsoDateTimeConverter { DateTimeFormat = "MM-dd-yyyy hh:mm:ss" };
+            jsonSerializerSettings[0] = new IsoDateTimeConverter { DateTimeFormat = "MM-dd-yyyy HH:mm:ss" };
 
             return JsonConvert.SerializeObject(this, jsonSerializerSettings);
         }

@@ -55,8 +55,8 @@ namespace ALRIREL.Negocio
                 {
                     new Newtonsoft.Json.Converters.IsoDateTimeConverter
                     {
-                        // HH is the 24-hour hour, so 14:30:00 is read as 14:30, matching Empresa
-                        // rather than the 12-hour hh used by Compromiso and Objetivo.
+                        // HH is the 24-hour hour, so 14:30:00 is read as 14:30, as in Empresa,
+                        // Compromiso and Objetivo.
                         DateTimeFormat = "MM-dd-yyyy HH:mm:ss"
                     }
                 });

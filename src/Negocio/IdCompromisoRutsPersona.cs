@@ -1,6 +1,6 @@
 /*
  * Pairs a commitment id and a company id with a list of people. It serializes with the month-first
- * 12-hour date converter, so any dates inside the nested people follow that pattern.
+ * 24-hour date converter, so any dates inside the nested people follow that pattern.
  */
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
@@ -37,7 +37,7 @@ namespace ALRIREL.Negocio
 
             // This class has no DateTime of its own, so the converter only affects dates inside
             // the nested Persona objects.
-            jsonSerializerSettings[0] = new IsoDateTimeConverter { DateTimeFormat = "MM-dd-yyyy hh:mm:ss" };
+            jsonSerializerSettings[0] = new IsoDateTimeConverter { DateTimeFormat = "MM-dd-yyyy HH:mm:ss" };
 
             return JsonConvert.SerializeObject(this, jsonSerializerSettings);
         }

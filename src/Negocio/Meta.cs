@@ -23,7 +23,7 @@ namespace ALRIREL.Negocio
         }
 
         /// <summary>
-        /// Parses with the 12-hour month-first converter and copies all five properties. Meta has
+        /// Parses with the 24-hour month-first converter and copies all five properties. Meta has
         /// no dates of its own, so the converter only acts on dates inside the nested
         /// objetivoPersona.
         /// </summary>
@@ -31,7 +31,7 @@ namespace ALRIREL.Negocio
         {
             var des =
                 JsonConvert.DeserializeObject<Meta>(json,
-                    new JsonConverter[] { new IsoDateTimeConverter { DateTimeFormat = "MM-dd-yyyy hh:mm:ss" } });
+                    new JsonConverter[] { new IsoDateTimeConverter { DateTimeFormat = "MM-dd-yyyy HH:mm:ss" } });
             this.idMeta = des.idMeta;
             this.objetivoPersona = des.objetivoPersona;
             this.unidadMedida = des.unidadMedida;

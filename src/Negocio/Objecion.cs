@@ -1,6 +1,6 @@
 /*
  * Records an objection text raised against a person's goal. It can be built from JSON using the
- * month-first 12-hour date converter.
+ * month-first 24-hour date converter.
  */
 using System;
 using Newtonsoft.Json;
@@ -34,7 +34,7 @@ namespace ALRIREL.Negocio
         {
             var des =
                 JsonConvert.DeserializeObject<Objecion>(json,
-                    new JsonConverter[] {new IsoDateTimeConverter {DateTimeFormat = "MM-dd-yyyy hh:mm:ss"}});
+                    new JsonConverter[] {new IsoDateTimeConverter {DateTimeFormat = "MM-dd-yyyy HH:mm:ss"}});
             this.idObjecion = des.idObjecion;
             this.objetivoPersona = des.objetivoPersona;
             this.descripcion = des.descripcion;

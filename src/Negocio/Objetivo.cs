@@ -1,7 +1,7 @@
 /*
  * Describes a goal with its name, description, condition, creation and end dates, type, owner,
  * company and the people it is assigned to, and converts it to and from JSON. Init fills every
- * reference and leaves both dates null. The string constructor reads dates as MM-dd-yyyy hh:mm:ss,
+ * reference and leaves both dates null. The string constructor reads dates as MM-dd-yyyy HH:mm:ss,
  * while Serializar passes no converter and writes them in Json.NET's ISO form, so the two
  * directions do not share one date pattern.
  */
@@ -48,10 +48,8 @@ namespace ALRIREL.Negocio
                     {
                         new Newtonsoft.Json.Converters.IsoDateTimeConverter
                         {
-                            // With hh, the 12-hour hour, a value such as 02:30:00 is read as 02:30
-                            // whatever the source meant, because the pattern has no AM or PM
-                            // marker.
-                            DateTimeFormat = "MM-dd-yyyy hh:mm:ss"
+                            // With HH, the 24-hour hour, a value such as 14:30:00 is read as 14:30.
+                            DateTimeFormat = "MM-dd-yyyy HH:mm:ss"
                         }
                     });
            this.idObjetivo = des.idObjetivo;

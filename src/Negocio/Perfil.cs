@@ -38,7 +38,7 @@ namespace ALRIREL.Negocio
         {
             var des =
                 JsonConvert.DeserializeObject<Perfil>(json,
-                    new JsonConverter[] { new IsoDateTimeConverter { DateTimeFormat = "MM-dd-yyyy hh:mm:ss" } });
+                    new JsonConverter[] { new IsoDateTimeConverter { DateTimeFormat = "MM-dd-yyyy HH:mm:ss" } });
 
             this.idPerfil = des.idPerfil;
             this.nombre = des.nombre;

@@ -73,7 +73,7 @@ namespace ALRIREL.Negocio
                 var result = await client.PostAsync(url, content);
                 var bnResult = JsonConvert.DeserializeObject<bool>(result.Content.ReadAsStringAsync().Result);
 
-                return true;
+                return bnResult;
 
             }
             catch (Exception ex)
@@ -92,7 +92,7 @@ namespace ALRIREL.Negocio
                 var result = await client.PostAsync(url, content);
                 var resultados = JsonConvert.DeserializeObject<bool>(result.Content.ReadAsStringAsync().Result);
 
-                return true;
+                return resultados;
 
             }
             catch (Exception ex)

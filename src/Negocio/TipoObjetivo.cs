@@ -36,7 +36,7 @@ namespace ALRIREL.Negocio
             // Json.NET fills a temporary instance made by the parameterless constructor, so values
             // absent from the text keep Init's defaults, such as a fresh Empresa, before being
             // copied over.
-            TipoObjetivo descJson = JsonConvert.DeserializeObject<TipoObjetivo>(json, new JsonConverter[] { new IsoDateTimeConverter { DateTimeFormat = "MM-dd-yyyy hh:mm:ss" } });
+            TipoObjetivo descJson = JsonConvert.DeserializeObject<TipoObjetivo>(json, new JsonConverter[] { new IsoDateTimeConverter { DateTimeFormat = "MM-dd-yyyy HH:mm:ss" } });
 
             idTipoObjetivo = descJson.idTipoObjetivo;
             nombre = descJson.nombre;

@@ -27,7 +27,7 @@ namespace ALRIREL.Negocio
         }
         public UnidadMedida(string json)
         {
-            UnidadMedida descJson = JsonConvert.DeserializeObject<UnidadMedida>(json, new JsonConverter[] { new Newtonsoft.Json.Converters.IsoDateTimeConverter { DateTimeFormat = "MM-dd-yyyy hh:mm:ss" } });
+            UnidadMedida descJson = JsonConvert.DeserializeObject<UnidadMedida>(json, new JsonConverter[] { new Newtonsoft.Json.Converters.IsoDateTimeConverter { DateTimeFormat = "MM-dd-yyyy HH:mm:ss" } });
 
             idUnidadMedida = descJson.idUnidadMedida;
             nombre = descJson.nombre;

@@ -43,7 +43,7 @@ namespace ALRIREL.Vista
             try
             {
                 lstProcesos = await ser.getProcesosByEmpresaEvaluado(jsonRutIdEmpresa);
-                if (lstProcesos.Count == 0 || lstProcesos == null)
+                if (lstProcesos == null || lstProcesos.Count == 0)
                 {
                     //Equivalente a desaparecer
                     this.areaReport.IsVisible = false;
@@ -401,44 +401,53 @@ namespace ALRIREL.Vista
 
         private async void Click_item(object sender, SelectedItemChangedEventArgs e)
         {
+            //Valido que el item seleccionado NO sea null: al recargar la lista la selección se limpia.
+            if (e.SelectedItem == null) return;
             //Spinner visible
             ActivitiSpinner.IsVisible = true;
             buttonsEnabled(false);
 
-            Negocio.Compromiso comp = (Negocio.Compromiso)e.SelectedItem;
-
-
-            Negocio.Evaluacion evalComp = new Negocio.Evaluacion();
-            evalComp.idEvaluacion = comp.evaluacionPersona.id.idEvaluacionPersona;
-
-            evalComp = await ser.EvaluacionById(ser.Serializar(evalComp));
-
-            input_periodo.Text = evalComp.proceso.nombre;
-            inputcategoria.Text = evalComp.nombre;
-            inputDesc.Text = comp.descripcion;
-            PickerVenc.Date = (DateTime)comp.fechaVencimiento;
-
-
-            var rc = await ser.getRecursosCompromisoByCompromisoId(ser.Serializar(comp));
-            if (rc == null)
+            try
             {
+                Negocio.Compromiso comp = (Negocio.Compromiso)e.SelectedItem;
 
-                pickerTipoRec.SelectedIndex = 0;
-                inputCant.Text = "";
+
+                Negocio.Evaluacion evalComp = new Negocio.Evaluacion();
+                evalComp.idEvaluacion = comp.evaluacionPersona.id.idEvaluacionPersona;
+
+                evalComp = await ser.EvaluacionById(ser.Serializar(evalComp));
+
+                input_periodo.Text = evalComp.proceso.nombre;
+                inputcategoria.Text = evalComp.nombre;
+                inputDesc.Text = comp.descripcion;
+                PickerVenc.Date = (DateTime)comp.fechaVencimiento;
+
+
+                var rc = await ser.getRecursosCompromisoByCompromisoId(ser.Serializar(comp));
+                if (rc == null)
+                {
+
+                    pickerTipoRec.SelectedIndex = 0;
+                    inputCant.Text = "";
+                }
+                else
+                {
+                    pickerTipoRec.Title = rc.tipoRecurso.nombre;
+                    inputCant.Text = rc.cantidad.ToString();
+                }
+
+                FormularioVisible();
+
+                //Solo lectura.
+                FormularioSoloLectura(false);
+
+                stackProceso.IsVisible = false;
+                stackRec.IsVisible = true;
             }
-            else
+            catch (Exception)
             {
-                pickerTipoRec.Title = rc.tipoRecurso.nombre;
-                inputCant.Text = rc.cantidad.ToString();
+                await PopupNavigation.PushAsync(new MensajeUsuario("Error al cargar el compromiso"));
             }
-
-            FormularioVisible();
-
-            //Solo lectura.
-            FormularioSoloLectura(false);
-
-            stackProceso.IsVisible = false;
-            stackRec.IsVisible = true;
             ActivitiSpinner.IsVisible = false;
             buttonsEnabled(true);
         }
@@ -472,6 +481,7 @@ namespace ALRIREL.Vista
                     var tmpBusca = lstEvalPerEval.GroupBy(u => u.id.idEvaluacionPersonaEvaluados).Select(grd => grd.First()).ToList();
                     lstEvalPerEval = null;
                     lstEvalPerEval = tmpBusca;
+                    lstEval = new List<Negocio.Evaluacion>();
                     foreach (var item in lstEvalPerEval)
                     {
                         Negocio.Evaluacion evalTMP = new Negocio.Evaluacion();

@@ -39,45 +39,54 @@ namespace ALRIREL.Vista
             MostrarSpinner(true);
             EnableButtons(false);
 
-            List<ALRIREL.Negocio.Proceso> lstProces = await ser.getProcesosByEmpresa(jsonRutIdEmpresa);
-            if (lstProces.Count == 0)
+            try
             {
-                StackPrincipal.IsVisible = false;
-                lblNoEvalua.IsVisible = true;
-            }
-            foreach (var item in lstProces)
-            {
-                string jsonProceso = string.Format(@"{{ ""idProceso"": ""{0}"" , ""rut"" : ""{1}"" }}", item.idProceso, Login.user.rut);
-                List<ALRIREL.Negocio.EvaluacionPersonaEvaluado> evalsPerEval = await ser.getEvaluacionesProceso(jsonProceso);
-                List<ALRIREL.Negocio.Evaluacion> lstEvalsTmp = new List<Negocio.Evaluacion>();
-                foreach (var eval in evalsPerEval)
+                List<ALRIREL.Negocio.Proceso> lstProces = await ser.getProcesosByEmpresa(jsonRutIdEmpresa);
+                if (lstProces.Count == 0)
                 {
-                    var evalTMP = new ALRIREL.Negocio.Evaluacion();
-                    evalTMP.idEvaluacion = eval.id.idEvaluacionPersonaEvaluados;
-                    evalTMP = await ser.EvaluacionById(ser.Serializar(evalTMP));
-                    if (evalTMP.fechaInicio <= DateTime.Now && evalTMP.fechaTermino >= DateTime.Now)
+                    StackPrincipal.IsVisible = false;
+                    lblNoEvalua.IsVisible = true;
+                }
+                foreach (var item in lstProces)
+                {
+                    string jsonProceso = string.Format(@"{{ ""idProceso"": ""{0}"" , ""rut"" : ""{1}"" }}", item.idProceso, Login.user.rut);
+                    List<ALRIREL.Negocio.EvaluacionPersonaEvaluado> evalsPerEval = await ser.getEvaluacionesProceso(jsonProceso);
+                    List<ALRIREL.Negocio.Evaluacion> lstEvalsTmp = new List<Negocio.Evaluacion>();
+                    foreach (var eval in evalsPerEval)
                     {
-                        evalTMP.personaEvaluada = await ser.getPersonaByRut(string.Format(@"{{ ""rut"": ""{0}""}}", eval.id.rutEvaluadoEvaluacion));
-                        evalTMP.personaEvaluada.nombres = evalTMP.personaEvaluada.nombres + " " + evalTMP.personaEvaluada.apPaterno + " " + evalTMP.personaEvaluada.apMaterno;
-                        lstEvalsTmp.Add(evalTMP);
+                        var evalTMP = new ALRIREL.Negocio.Evaluacion();
+                        evalTMP.idEvaluacion = eval.id.idEvaluacionPersonaEvaluados;
+                        evalTMP = await ser.EvaluacionById(ser.Serializar(evalTMP));
+                        if (evalTMP.fechaInicio <= DateTime.Now && evalTMP.fechaTermino >= DateTime.Now)
+                        {
+                            evalTMP.personaEvaluada = await ser.getPersonaByRut(string.Format(@"{{ ""rut"": ""{0}""}}", eval.id.rutEvaluadoEvaluacion));
+                            evalTMP.personaEvaluada.nombres = evalTMP.personaEvaluada.nombres + " " + evalTMP.personaEvaluada.apPaterno + " " + evalTMP.personaEvaluada.apMaterno;
+                            lstEvalsTmp.Add(evalTMP);
+                        }
+                    }
+                    if (lstEvalsTmp.Count <= 0)
+                    {
+                        lstProcesoEliminar.Add(item);
                     }
                 }
-                if (lstEvalsTmp.Count <= 0)
+                foreach (var item in lstProcesoEliminar)
                 {
-                    lstProcesoEliminar.Add(item);
+                    var find = lstProcesoEliminar.Find(x => x.idProceso == item.idProceso);
+                    if (find != null)
+                    {
+                        lstProces.Remove(find);
+                    }
                 }
+                MostrarSpinner(false);
+                EnableButtons(true);
+                pickerProcesos.ItemsSource = lstProces;
             }
-            foreach (var item in lstProcesoEliminar)
+            catch (Exception)
             {
-                var find = lstProcesoEliminar.Find(x => x.idProceso == item.idProceso);
-                if (find != null)
-                {
-                    lstProces.Remove(find);
-                }
+                MostrarSpinner(false);
+                EnableButtons(true);
+                await PopupNavigation.PushAsync(new Popups.MensajeUsuario("Ocurrio un error al cargar procesos"), true);
             }
-            MostrarSpinner(false);
-            EnableButtons(true);
-            pickerProcesos.ItemsSource = lstProces;
         }
 
         private void MostrarSpinner(bool v)
@@ -127,7 +136,7 @@ namespace ALRIREL.Vista
                 VerticalOptions = LayoutOptions.Center,
                 FontSize = 15,
                 TextColor = Color.Black,
-                FontFamily = "{StaticResource CintaRegular}",
+                FontFamily = (string)Application.Current.Resources["CintaRegular"],
                 Margin = 10
             };
             switch (Eval.tipoEvaluacion.idTipoEvaluacion)
@@ -203,7 +212,7 @@ namespace ALRIREL.Vista
                                             Text = item.texto,
                                             HorizontalOptions = LayoutOptions.FillAndExpand,
                                             VerticalOptions = LayoutOptions.Center,
-                                            FontFamily = "{StaticResource CintaRegular}",
+                                            FontFamily = (string)Application.Current.Resources["CintaRegular"],
                                             IsVisible = true
                                         }, pickerRespuestaCuantitativa
                                     },
@@ -223,7 +232,7 @@ namespace ALRIREL.Vista
                                 {
                                     ClassId = "respuesta" + item.idPregunta.ToString(),
                                     HorizontalOptions = LayoutOptions.FillAndExpand,
-                                    FontFamily = "{StaticResource CintaRegular}",
+                                    FontFamily = (string)Application.Current.Resources["CintaRegular"],
                                     HeightRequest = 100,
                                     IsVisible = true,
                                 };
@@ -239,7 +248,7 @@ namespace ALRIREL.Vista
                                             ClassId = item.idPregunta.ToString(),
                                             Text = item.texto,
                                             HorizontalOptions = LayoutOptions.FillAndExpand,
-                                            FontFamily = "{StaticResource CintaRegular}",
+                                            FontFamily = (string)Application.Current.Resources["CintaRegular"],
                                             IsVisible = true
                                         }, edit
                                     },
@@ -275,7 +284,7 @@ namespace ALRIREL.Vista
                                             Text = item.texto,
                                             VerticalOptions = LayoutOptions.Center,
                                             HorizontalOptions = LayoutOptions.FillAndExpand,
-                                            FontFamily = "{StaticResource CintaRegular}",
+                                            FontFamily = (string)Application.Current.Resources["CintaRegular"],
                                             IsVisible = true
                                         }, pickerRespuestaCerrada
                                     },
@@ -402,7 +411,7 @@ namespace ALRIREL.Vista
             stackProceso.Children.Remove(tituloEvaluacion);
             StackPrincipal.Children.Remove(stackEvaluacion);
 
-            CargarProcesos();
+            await CargarProcesos();
             VisibleEvaluacion();
 
             MostrarSpinner(false);
@@ -421,7 +430,14 @@ namespace ALRIREL.Vista
 
             grid.IsVisible = true;
             pickerProcesos.IsVisible = true;
-            grid.ItemsSource = await CargarEvaluaciones(this.jsonIdProcesoRutPersona);
+            try
+            {
+                grid.ItemsSource = await CargarEvaluaciones(this.jsonIdProcesoRutPersona);
+            }
+            catch (Exception)
+            {
+                await PopupNavigation.PushAsync(new Popups.MensajeUsuario("Ocurrio un error al cargar evaluaciones del proceso!"), true);
+            }
 
         }
 

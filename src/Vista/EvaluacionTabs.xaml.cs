@@ -2,7 +2,7 @@
  * Switches one content area among three page views from a row of three buttons, showing the
  * Content of a newly built Objetivo, Evaluacion or Compromiso page. Each handler first resets all
  * tab texts, then colors its own tab and swaps the content, while the constructor shows the
- * content of the shared static eval instance.
+ * content of a newly built Evaluacion, kept in the static eval field.
  */
 using System;
 using Xamarin.Forms;
@@ -13,11 +13,12 @@ namespace ALRIREL.Vista
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class EvaluacionTabs : ContentPage
     {
-        public static Evaluacion eval = new Evaluacion();
+        public static Evaluacion eval;
         public EvaluacionTabs()
         {
             InitializeComponent();
             tabEval.TextColor = Naranjo;
+            eval = new Evaluacion();
             PlaceHolderTab.Content = eval.Content;
         }
         private void DesabilitarTabs(bool flag)

@@ -35,39 +35,48 @@ namespace ALRIREL.Vista
         {
             indicator.IsRunning = true;
             indicator.IsVisible = true;
-            idEmpresaRutPersonaAno json = new idEmpresaRutPersonaAno();
-            json.rutPersona = Login.user.rut;
-            json.idEmpresa = Login.emp.id;
-            List<ReportGestionEval> lstGestEvals = await service.getGestionEval(service.Serializar(json));
-            if (lstGestEvals.Count > 0)
+            try
             {
-                foreach (var item in lstGestEvals)
+                idEmpresaRutPersonaAno json = new idEmpresaRutPersonaAno();
+                json.rutPersona = Login.user.rut;
+                json.idEmpresa = Login.emp.id;
+                List<ReportGestionEval> lstGestEvals = await service.getGestionEval(service.Serializar(json));
+                if (lstGestEvals.Count > 0)
                 {
-                    // Overwrites nombres because the grid's Trabajador column binds to
-                    // per.nombres.
-                    item.per.nombres = item.per.nombres + " " + item.per.apPaterno + " " + item.per.apMaterno;
-                    if (item.cantNoContestadas == 0)
+                    foreach (var item in lstGestEvals)
                     {
-                        item.porcCumplimiento = 0;
-                    }
-                    else
-                    {
-                        // cantNoContestadas feeds the Asig column, so it serves as the assigned
-                        // count; 3 answered of 4 assigned gives 300 / 4 = 75.
-                        item.porcCumplimiento = decimal.Round(((item.cantContestadas * 100) / item.cantNoContestadas), 2);
-                    }
+                        // Overwrites nombres because the grid's Trabajador column binds to
+                        // per.nombres.
+                        item.per.nombres = item.per.nombres + " " + item.per.apPaterno + " " + item.per.apMaterno;
+                        if (item.cantNoContestadas == 0)
+                        {
+                            item.porcCumplimiento = 0;
+                        }
+                        else
+                        {
+                            // cantNoContestadas feeds the Asig column, so it serves as the assigned
+                            // count; 3 answered of 4 assigned gives 300 / 4 = 75.
+                            item.porcCumplimiento = decimal.Round(((item.cantContestadas * 100) / item.cantNoContestadas), 2);
+                        }
                     
+                    }
+                    dgGestEval.ItemsSource = lstGestEvals;
+                    indicator.IsRunning = false;
+                    indicator.IsVisible = false;
                 }
-                dgGestEval.ItemsSource = lstGestEvals;
-                indicator.IsRunning = false;
-                indicator.IsVisible = false;
+                else
+                {
+                    mensaje.IsVisible = true;
+                    btn_Alerta.IsEnabled = false;
+                    indicator.IsRunning = false;
+                    indicator.IsVisible = false;
+                }
             }
-            else
+            catch (Exception)
             {
-                mensaje.IsVisible = true;
-                btn_Alerta.IsEnabled = false;
                 indicator.IsRunning = false;
                 indicator.IsVisible = false;
+                await Rg.Plugins.Popup.Services.PopupNavigation.PushAsync(new MensajeUsuario("Ocurrio un error al cargar la gestión de evaluaciones"), true);
             }
         }
 
@@ -78,7 +87,15 @@ namespace ALRIREL.Vista
             // Blocks repeat sends while waiting; only a failure re-enables it, so a success allows
             // one alert per page.
             btn_Alerta.IsEnabled = false;
-            bool resp = await service.alertaSubordinados(jsonRutIdEmpresa);
+            bool resp = false;
+            try
+            {
+                resp = await service.alertaSubordinados(jsonRutIdEmpresa);
+            }
+            catch (Exception)
+            {
+                // Sin respuesta del servicio: se avisa como cualquier error al notificar.
+            }
             if (resp)
             {
                 await Rg.Plugins.Popup.Services.PopupNavigation.PushAsync(new MensajeUsuario("Tus trabajadores han sido notificados!"), true);

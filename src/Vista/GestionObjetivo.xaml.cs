@@ -75,18 +75,25 @@ namespace ALRIREL.Vista
             indicator.IsVisible = true;
             indicator.IsRunning = true;
 
-            List<Persona> trabajadores = await srv.listaSubOrdinados(jsonRutIdEmpresa);
+            try
+            {
+                List<Persona> trabajadores = await srv.listaSubOrdinados(jsonRutIdEmpresa);
 
-            // The goal cache loads only when subordinates were returned; otherwise the picker
-            // stays empty.
-            if(trabajadores != null)
-            {
-                pickerTrabajadores.ItemsSource = trabajadores;
-                await CargarGrillaGestionObjetivo();
+                // The goal cache loads only when subordinates were returned; otherwise the picker
+                // stays empty.
+                if(trabajadores != null)
+                {
+                    pickerTrabajadores.ItemsSource = trabajadores;
+                    await CargarGrillaGestionObjetivo();
+                }
+                else
+                {
+                    await PopupNavigation.PushAsync(new MensajeUsuario("No posees subordinados al cual gestionar sus objetivos"));
+                }
             }
-            else
+            catch (Exception)
             {
-                await PopupNavigation.PushAsync(new MensajeUsuario("No posees subordinados al cual gestionar sus objetivos"));
+                await PopupNavigation.PushAsync(new MensajeUsuario("Ocurrio un error al obtener tus subordinados"));
             }
                  
             indicator.IsVisible = false;
@@ -107,8 +114,16 @@ namespace ALRIREL.Vista
                     pmensaje.personas = (List<Persona>)pickerTrabajadores.ItemsSource;
                     pmensaje.textoNotificacion = inputNotif.Text;
 
-                    bool b = await srv.NotificarPersonasParametrico(srv.Serializar(pmensaje));
-                    await PopupNavigation.PushAsync(new MensajeUsuario("Tus subordinados han sido notificados!"));
+                    bool b = false;
+                    try
+                    {
+                        b = await srv.NotificarPersonasParametrico(srv.Serializar(pmensaje));
+                    }
+                    catch (Exception)
+                    {
+                        // Sin respuesta del servicio: se avisa como cualquier error al notificar.
+                    }
+                    await PopupNavigation.PushAsync(new MensajeUsuario(b ? "Tus subordinados han sido notificados!" : "Ocurrio un error al notificar"));
                 }
             }
             else

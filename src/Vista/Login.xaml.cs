@@ -230,7 +230,7 @@ namespace ALRIREL.Vista
             Device.BeginInvokeOnMainThread(async () =>
             {
                 var result = await DisplayAlert("Aviso", "¿Esta seguro quesea salir?", "Si", "No");
-                if (result) Process.GetCurrentProcess().CloseMainWindow();
+                if (result) Process.GetCurrentProcess().Kill();
             });
             return true;
         }

@@ -96,7 +96,7 @@ namespace ALRIREL.Vista
                 var result = await DisplayAlert("Aviso", "¿Esta seguro quesea salir?", "Si", "No");
                 if (result)
                 {
-                    System.Diagnostics.Process.GetCurrentProcess().CloseMainWindow();
+                    System.Diagnostics.Process.GetCurrentProcess().Kill();
                 }
             });
             return true;

@@ -36,8 +36,8 @@ namespace ALRIREL.Vista
         void Click_CambiarSesión()
         {
             var CambiarSesión = new CambiarSesion();
-            Navigation.RemovePage(this);
             Navigation.PushAsync(CambiarSesión);
+            Navigation.RemovePage(this);
         }
 
         void Click_Perfil(object sender, EventArgs e)
@@ -95,7 +95,7 @@ namespace ALRIREL.Vista
             Device.BeginInvokeOnMainThread(async () => {
                 var result = await DisplayAlert("Aviso", "¿Esta seguro quesea salir?", "Si", "No");
                 if (result)
-                    Process.GetCurrentProcess().CloseMainWindow();
+                    Process.GetCurrentProcess().Kill();
             });
             return true;
         }

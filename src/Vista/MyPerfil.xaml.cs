@@ -18,9 +18,16 @@ namespace ALRIREL.Vista
 
         private async Task CargarInformacion()
         {
-            Persona per = await sv.getPersonaByRut(sv.Serializar(Login.user));
-            nombrePersona.Text = per.nombres + " " + per.apPaterno + " " + per.apMaterno;
-            empresaPersona.Text = Login.emp.nombre;
+            try
+            {
+                Persona per = await sv.getPersonaByRut(sv.Serializar(Login.user));
+                nombrePersona.Text = per.nombres + " " + per.apPaterno + " " + per.apMaterno;
+                empresaPersona.Text = Login.emp.nombre;
+            }
+            catch (Exception)
+            {
+                await Rg.Plugins.Popup.Services.PopupNavigation.PushAsync(new Popups.MensajeUsuario("Ocurrio un error al cargar tu perfil"), true);
+            }
         }
     }
 }

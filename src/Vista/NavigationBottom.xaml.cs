@@ -116,13 +116,14 @@ namespace ALRIREL.Vista
         void Click_CambiarSesión(object sender, EventArgs e)
         {
             CambiarSesion CambioSesión = new CambiarSesion();
-            Navigation.RemovePage(this);//Removemos la página de navegación para que no permita regresarse
             Navigation.PushAsync(CambioSesión);
+            Navigation.RemovePage(this);//Removemos la página de navegación para que no permita regresarse
         }
 
-        void Click_return(object sender, EventArgs e)
+        async void Click_return(object sender, EventArgs e)
         {
-            DisplayAlert("Aviso", "Esta seguro de salir(se perderan todos los datos no guardados)", "Salir","Cancelar");
+            if (await DisplayAlert("Aviso", "Esta seguro de salir(se perderan todos los datos no guardados)", "Salir","Cancelar"))
+                Process.GetCurrentProcess().Kill();
         }
 
         // metudo para mostrar el mensaje de confirmacion al quere salir de la app
@@ -132,7 +133,7 @@ namespace ALRIREL.Vista
             {
                 var result = await DisplayAlert("Aviso", "¿Esta seguro quesea salir?", "Si", "No");
                 if (result)
-                    Process.GetCurrentProcess().CloseMainWindow();
+                    Process.GetCurrentProcess().Kill();
             });
 
             return true;

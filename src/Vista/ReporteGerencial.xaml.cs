@@ -94,6 +94,7 @@ namespace ALRIREL.Vista
         {
             stackAreasPrincipal.Children.Clear();
             lstSw.Clear();
+            lstCcReports.Clear();
         }
         
         async Task getCentrosCostoEmpresa() 
@@ -211,12 +212,19 @@ namespace ALRIREL.Vista
                 }
             }
 
-            var flag = await serv.alertaGerencial(serv.Serializar(lstCc));
-            if (flag)
+            try
             {
-                await Rg.Plugins.Popup.Services.PopupNavigation.PushAsync(new Popups.MensajeUsuario("Las áreas seleccionadas han sido alertadas"), true);
+                var flag = await serv.alertaGerencial(serv.Serializar(lstCc));
+                if (flag)
+                {
+                    await Rg.Plugins.Popup.Services.PopupNavigation.PushAsync(new Popups.MensajeUsuario("Las áreas seleccionadas han sido alertadas"), true);
+                }
+                else 
+                {
+                    await Rg.Plugins.Popup.Services.PopupNavigation.PushAsync(new Popups.MensajeUsuario("Ocurrió error al alertar las áreas"), true);
+                }
             }
-            else 
+            catch (Exception)
             {
                 await Rg.Plugins.Popup.Services.PopupNavigation.PushAsync(new Popups.MensajeUsuario("Ocurrió error al alertar las áreas"), true);
             }
