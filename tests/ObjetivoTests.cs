@@ -158,6 +158,10 @@ namespace ALRIREL.Tests
             tel.Elegir("2", "Horas");
             Assert.Equal(new[] { "-Nombre objetivo deben ser solo 45 caracteres", "-Descrición no debe superar los 100 caracteres",
                 "-La meta ingresada debe ser mayor o igual a 0" }, Motivos());
+            tel.Escribir("entryMeta", "1-2");
+            Assert.Contains("-El numero ingresado en meta supera el máximo", Motivos());
+            tel.Escribir("entryMeta", "2.5"); // la meta se guarda como número entero
+            Assert.Contains("-El numero ingresado en meta supera el máximo", Motivos());
 
             tel.Escribir("input_nameObjetivo", new string('n', 45));
             tel.Escribir("editDesc", new string('d', 100));

@@ -849,13 +849,17 @@ namespace ALRIREL.Vista
                 lstErrores.Add(errDescCondi);
             }
 
-            float mInt;
+            long mInt;
             string errPesoM = string.Empty;
             if (entryMeta.Text == string.Empty)
             {
                 errCant = "-Cantidad de meta obligatoria\n";
             }
-            else if (float.Parse(entryMeta.Text) < 0)
+            else if (!long.TryParse(entryMeta.Text, out mInt))
+            {
+                errPesoM = "-El numero ingresado en meta supera el máximo\n";
+            }
+            else if (mInt < 0)
             {
                 errPesoM = "-La meta ingresada debe ser mayor o igual a 0\n";
             }
@@ -872,13 +876,13 @@ namespace ALRIREL.Vista
                     }
                     else
                     {
-                        if (!float.TryParse(item.Text, out mInt))
+                        if (!long.TryParse(item.Text, out mInt))
                         {
                             errImposiblePesoMax = "-El numero ingresado en meta supera el máximo\n";
                         }
                         else
                         {
-                            if (float.Parse(item.Text) < 0)
+                            if (long.Parse(item.Text) < 0)
                             {
                                 errPesoM = "-La meta ingresada debe ser mayor o igual a 0\n";
                             }
