@@ -104,9 +104,11 @@ namespace ALRIREL.Tests
             tel.PonerFecha("dpFechaObje", new DateTime(2030, 6, 30));
             tel.Presionar("Agregar Meta");
             tel.Presionar("Agregar Meta");
-            tel.Escribir("2", "7");
-            tel.Elegir("2", "Pesos");
-            tel.Presionar("3"); // Quitar la segunda meta agregada, que quedó vacía
+            tel.Presionar("2"); // Quitar la primera meta agregada: la siguiente no repite el número de la otra
+            tel.Presionar("Agregar Meta");
+            tel.Escribir("3", "7");
+            tel.Elegir("3", "Pesos");
+            tel.Presionar("4"); // Quitar la última meta agregada, que quedó vacía
             tel.Escribir("editDescCondi", "Con stock");
             Crear();
             const string guardado = "Pendiente | Desempeño | 30/06/2030 | Subir las ventas | Con stock | 5 Horas, 7 Pesos";
@@ -220,6 +222,8 @@ namespace ALRIREL.Tests
             Responder("btn_Cancelar");
             Assert.Contains("Objetivo Rechazado!", Mensaje());
             Ver("1 | Mejorar atención a clientes | Comercial | Rechazado");
+            Formulario("Otra"); // el formulario nuevo trae su meta principal y no las del objetivo visto
+            Assert.DoesNotContain("Meta_1", Pantalla);
         }
 
         [Fact]

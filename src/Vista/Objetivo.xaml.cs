@@ -25,6 +25,7 @@ namespace ALRIREL.Vista
         List<Picker> lstPickersDetalleRealizado = new List<Picker>();
         MetaCollection lstMetas = new MetaCollection();
         StackLayout stackMetaTMP = new StackLayout();
+        int idMetaAgregada = 1;
         Perfil perfilUser = new Perfil();
         string jsonRutIdEmpresa = String.Format("{{ \"rut\": \"{0}\" , \"idEmpresa\" : \"{1}\" }}",
                                                   Login.user.rut, Login.emp.id);
@@ -789,6 +790,8 @@ namespace ALRIREL.Vista
             this.pickerUM.SelectedIndex = 0;
             this.editDesc.Text = "";
             this.editDescCondi.Text = "";
+            stackMetas.Children.Clear();
+            stackMetas.Children.Add(Meta1);
             lstEntry = new List<Entry>();
             lstMetas = new MetaCollection();
             lstPickersDetalleRealizado = new List<Picker>();
@@ -949,7 +952,7 @@ namespace ALRIREL.Vista
 
         private void Click_Agregar_Meta(object sender, EventArgs o)
         {
-            int id = stackMetas.Children.Count + 1;
+            int id = ++idMetaAgregada;
             stackMetaTMP = new StackLayout
             {
                 ClassId = id.ToString(),
