@@ -110,6 +110,12 @@ namespace ALRIREL.Tests
             tel.Elegir("3", "Pesos");
             tel.Presionar("4"); // Quitar la última meta agregada, que quedó vacía
             tel.Escribir("editDescCondi", "Con stock");
+            Involucrados();
+            tel.Presionar("btnFinalizar");
+            tel.Escribir("input_nameObjetivo", " "); // el servidor lo rechaza; se corrige y se reintenta
+            tel.Presionar("btn_Finalizar");
+            Assert.Contains("Error al crear objetivo", Mensaje());
+            tel.Escribir("input_nameObjetivo", "Vender más");
             Crear();
             const string guardado = "Pendiente | Desempeño | 30/06/2030 | Subir las ventas | Con stock | 5 Horas, 7 Pesos";
             Assert.Equal(guardado, Asignado(33333333, "Vender más"));

@@ -631,8 +631,11 @@ namespace ALRIREL.Vista
                 lstInvolucrados = Popups.Involucrados.lstInvolucrados;
                 if (validarInvolucrados(lstInvolucrados))
                 {
-                    lstEntry.Add(entryMeta);
-                    lstPickers.Add(pickerUM);
+                    if (!lstEntry.Contains(entryMeta))
+                    {
+                        lstEntry.Add(entryMeta);
+                        lstPickers.Add(pickerUM);
+                    }
                     try
                     {
                         TipoObjetivo to = (TipoObjetivo)pikerObje.SelectedItem;
