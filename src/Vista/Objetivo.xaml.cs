@@ -106,6 +106,7 @@ namespace ALRIREL.Vista
         }
         private async void Click_item(object sender, SelectedItemChangedEventArgs e)
         {
+            if (e.SelectedItem == null) return;
             MostrarSpinner(true);
             buttonsHabilitar(false);
             ob = (Negocio.Objetivo)e.SelectedItem;
@@ -214,7 +215,7 @@ namespace ALRIREL.Vista
             readOnlyControls(false);
 
             
-            if (idEstadoObjetivo == 2)
+            if (idEstadoObjetivo == 2 && lstMetas != null)
             {
                 bool flagTieneLogros = ob.fechaTermino > DateTime.Now.Date ? true : false;
 
@@ -438,7 +439,7 @@ namespace ALRIREL.Vista
             {
                 if (perfilUser.idPerfil != 1 && perfilUser.idPerfil != 4)
                 {
-                    lstTipOb.RemoveAt(1);
+                    lstTipOb.RemoveAll(t => t.idTipoObjetivo == 2);
                 }
                 
             }
