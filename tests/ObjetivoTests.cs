@@ -36,17 +36,17 @@ namespace ALRIREL.Tests
             tel.Escribir("entryMeta", "5");
         }
 
-        // Abre Involucrados (del gerente) y espera sus subordinados.
-        string Involucrados()
+        // Abre Involucrados y espera a quien (por omisión, una subordinada del gerente).
+        string Involucrados(string quien = "33333333: Camila Fernanda Soto")
         {
             tel.Presionar("btn_Involucrados");
-            return Ver("33333333: Camila Fernanda Soto");
+            return Ver(quien);
         }
 
         // Entrega todos los subordinados y crea el objetivo.
-        void Crear()
+        void Crear(string quien = "33333333: Camila Fernanda Soto")
         {
-            Involucrados();
+            Involucrados(quien);
             tel.Presionar("btnFinalizar");
             tel.Presionar("btn_Finalizar");
             Assert.Contains("Objetivo creado correctamente!", Mensaje());
@@ -225,6 +225,8 @@ namespace ALRIREL.Tests
         public void Rechazar_objetivo_pendiente_lo_deja_rechazado()
         {
             Objetivos("66666666-6", "jefe6");
+            Formulario("Visitas"); // haber creado uno no esconde Rechazar
+            Crear("88888888: Matías Contreras");
             Responder("btn_Cancelar");
             Assert.Contains("Objetivo Rechazado!", Mensaje());
             Ver("1 | Mejorar atención a clientes | Comercial | Rechazado");

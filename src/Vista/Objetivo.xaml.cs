@@ -342,6 +342,7 @@ namespace ALRIREL.Vista
             btn_Involucrados.IsVisible = false;
 
             btn_Aceptar.IsVisible = true;
+            btn_Cancelar.IsVisible = true;
             lblswitch.IsVisible = false;
             switchCondi.IsVisible = false;
             lblDescCondi.IsVisible = true;
