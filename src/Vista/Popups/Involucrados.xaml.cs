@@ -39,8 +39,8 @@ namespace ALRIREL.Vista.Popups
         {
             if (listaInvolucradosActual.Count != 0) //Si existen involucrados agregados en la pantalla
             {
-                CargarResumenInvol(lstInvolucrados);
-                lstPersonasResumengGeneral = new List<Persona>(lstInvolucrados);
+                CargarResumenInvol(listaInvolucradosActual);
+                lstPersonasResumengGeneral = new List<Persona>(listaInvolucradosActual);
             }
             else
             {
