@@ -594,7 +594,7 @@ namespace ALRIREL.Vista
             stackPersonas.IsEnabled = false;
             stackBotonesObjecion.IsEnabled = false;
             grid.ItemsSource = null;
-            GetUsersAsync();
+            await GetUsersAsync();
             grid.IsVisible = true;
             formObjetivo.IsVisible = false;
             scroll.IsVisible = false;
@@ -678,6 +678,7 @@ namespace ALRIREL.Vista
 
 
                             int resultado = await ser.insertInvolucradosObjetivo(jsonObjetivoPersonasInvo);
+                            string mensajeCreacion = "Objetivo creado correctamente!";
                             if (resultado == 0)
                             {
                                 foreach (ObjetivoPersona objetivosPersonaInvolucradas in lstObjPer)
@@ -697,17 +698,17 @@ namespace ALRIREL.Vista
                                 int idMetaCreada = await ser.CrearMeta(ser.Serializar(lstMetas));
                                 if (idMetaCreada == -1)
                                 {
-                                    await PopupNavigation.PushAsync(new MensajeUsuario("Error al asignar metas, recuerda ingresar bien la información en el formulario"), true);
+                                    mensajeCreacion = "Error al asignar metas, recuerda ingresar bien la información en el formulario";
                                 }
                             }
                             else
                             {
-                                await PopupNavigation.PushAsync(new MensajeUsuario("Error al asignar involucrados"), true);
+                                mensajeCreacion = "Error al asignar involucrados";
                             }
 
                             await MostrarGrillaObjetivos();
                             
-                            await PopupNavigation.PushAsync(new MensajeUsuario("Objetivo creado correctamente!"), true);
+                            await PopupNavigation.PushAsync(new MensajeUsuario(mensajeCreacion), true);
 
                             MostrarSpinner(false);
                             buttonsHabilitar(true);
