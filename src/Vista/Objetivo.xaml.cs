@@ -175,7 +175,7 @@ namespace ALRIREL.Vista
                     {
                         ClassId = "Meta_" + item.unidadMedida.idUnidadMedida,
                         HorizontalOptions = LayoutOptions.Fill,
-                        FontFamily = "{StaticResource CintaRegular}",
+                        FontFamily = (string)Application.Current.Resources["CintaRegular"],
                         Text = item.cantidadObjetivo.ToString(),
                         IsEnabled = false,
                         WidthRequest = 100
@@ -222,7 +222,7 @@ namespace ALRIREL.Vista
                 Label lblTitulo = new Label
                 {
                     HorizontalOptions = LayoutOptions.Center,
-                    FontFamily = "{StaticResource CintaRegular}",
+                    FontFamily = (string)Application.Current.Resources["CintaRegular"],
                     FontSize = 20,
                     TextColor = Color.Black,
                     Text = flagTieneLogros ? "Ingresar Metas Logradas" : "Metas Logradas"
@@ -243,7 +243,7 @@ namespace ALRIREL.Vista
                         Keyboard = Keyboard.Numeric,
                         Text = item.cantidadLograda.ToString(),
                         HorizontalOptions = LayoutOptions.Fill,
-                        FontFamily = "{StaticResource CintaRegular}",
+                        FontFamily = (string)Application.Current.Resources["CintaRegular"],
                         WidthRequest = 100,
                         IsEnabled = flagTieneLogros ? true : false
                     };
@@ -274,7 +274,7 @@ namespace ALRIREL.Vista
                         BackgroundColor = Naranjo,
                         TextColor = Color.Black,
                         Text = "Enviar Logros",
-                        FontFamily = "{StaticResource CintaRegular}",
+                        FontFamily = (string)Application.Current.Resources["CintaRegular"],
                     };
                     StackDetalleObjetivoAceptado.Children.Add(btnEnviarDetalle);
                     btnEnviarDetalle.Clicked += ClickEnviarDetalle;
@@ -968,7 +968,7 @@ namespace ALRIREL.Vista
             Entry metaEntry = new Entry
             {
                 ClassId = id.ToString(),
-                FontFamily = "{StaticResource CintaRegular}",
+                FontFamily = (string)Application.Current.Resources["CintaRegular"],
                 Placeholder = "Cantidad",
                 PlaceholderColor = Color.FromHex("#f4f6f9"),
                 HorizontalOptions = LayoutOptions.StartAndExpand,
