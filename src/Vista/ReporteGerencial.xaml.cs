@@ -212,19 +212,20 @@ namespace ALRIREL.Vista
                 }
             }
 
+            var flag = false;
             try
             {
-                var flag = await serv.alertaGerencial(serv.Serializar(lstCc));
-                if (flag)
-                {
-                    await Rg.Plugins.Popup.Services.PopupNavigation.PushAsync(new Popups.MensajeUsuario("Las áreas seleccionadas han sido alertadas"), true);
-                }
-                else 
-                {
-                    await Rg.Plugins.Popup.Services.PopupNavigation.PushAsync(new Popups.MensajeUsuario("Ocurrió error al alertar las áreas"), true);
-                }
+                flag = await serv.alertaGerencial(serv.Serializar(lstCc));
             }
             catch (Exception)
+            {
+                // Sin respuesta del servicio: se avisa como cualquier error al alertar.
+            }
+            if (flag)
+            {
+                await Rg.Plugins.Popup.Services.PopupNavigation.PushAsync(new Popups.MensajeUsuario("Las áreas seleccionadas han sido alertadas"), true);
+            }
+            else 
             {
                 await Rg.Plugins.Popup.Services.PopupNavigation.PushAsync(new Popups.MensajeUsuario("Ocurrió error al alertar las áreas"), true);
             }
