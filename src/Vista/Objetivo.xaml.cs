@@ -891,7 +891,7 @@ namespace ALRIREL.Vista
                         }
                         else
                         {
-                            if (long.Parse(item.Text) < 0)
+                            if (mInt < 0)
                             {
                                 errPesoM = "-La meta ingresada debe ser mayor o igual a 0\n";
                             }
