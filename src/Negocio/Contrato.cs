@@ -37,8 +37,7 @@ namespace ALRIREL.Negocio
         {
             var jsonSerializerSettings = new JsonConverter[1];
 
-            // With hh, a 14:30:00 start date is written as 02:30:00, because no AM or PM marker is
-            // added.
+            // HH is the 24-hour hour, so a 14:30:00 start date is written as 14:30:00.
             jsonSerializerSettings[0] = new IsoDateTimeConverter { DateTimeFormat = "MM-dd-yyyy HH:mm:ss" };
 
             return JsonConvert.SerializeObject(this, jsonSerializerSettings);
