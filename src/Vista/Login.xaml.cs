@@ -198,25 +198,25 @@ namespace ALRIREL.Vista
             switch (perfilPersona.idPerfil)
             {
                 // CASO GERENTE
-                case 1:
+                case (int)PerfilEnum.Gerente:
                     NavigationBottom vistaGerente = new NavigationBottom();
                     await Navigation.PushAsync(vistaGerente);
                     Navigation.RemovePage(this);
                     break;
                 // CASO JEFATURA
-                case 2:
+                case (int)PerfilEnum.Jefe:
                     MenuJefe menuJefe = new MenuJefe();
                     await Navigation.PushAsync(menuJefe);
                     Navigation.RemovePage(this);
                     break;
                 // CASO USUARIO SIMPLE
-                case 3:
+                case (int)PerfilEnum.Trabajador:
                     MenuTrabajador menuTrabajador = new MenuTrabajador();
                     await Navigation.PushAsync(menuTrabajador);
                     Navigation.RemovePage(this);
                     break;
                 // CASO ADMINISTRADOR
-                case 4:
+                case (int)PerfilEnum.RRHH:
                     NavigationBottom vistaGerenteADM = new NavigationBottom();
                     await Navigation.PushAsync(vistaGerenteADM);
                     Navigation.RemovePage(this);

@@ -57,7 +57,7 @@ namespace ALRIREL.Vista
                 lstObj = await ser.ObjetivosPersonaInvolucrada(jsonRutIdEmpresa);
                 perfilUser = await ser.PerfilPersona(jsonRutIdEmpresa);
 
-                if (perfilUser.idPerfil == 3)
+                if (perfilUser.idPerfil == (int)PerfilEnum.Trabajador)
                 {
                     btn_Agregar.IsVisible = false;
                     flagPerfil = false;
@@ -438,7 +438,7 @@ namespace ALRIREL.Vista
             List<TipoObjetivo> lstTipOb = await ser.getTipoObjetivoAll(ser.Serializar(empTMP));
             if (lstTipOb != null)
             {
-                if (perfilUser.idPerfil != 1 && perfilUser.idPerfil != 4)
+                if (perfilUser.idPerfil != (int)PerfilEnum.Gerente && perfilUser.idPerfil != (int)PerfilEnum.RRHH)
                 {
                     lstTipOb.RemoveAll(t => t.idTipoObjetivo == 2);
                 }
@@ -600,7 +600,7 @@ namespace ALRIREL.Vista
             scroll.IsVisible = false;
             stackObjecion.IsVisible = false;
             txtObjecion.Text = "";
-            if (perfilUser.idPerfil == 3)
+            if (perfilUser.idPerfil == (int)PerfilEnum.Trabajador)
             {
                 btn_Agregar.IsVisible =  flagPerfil;
             }
