@@ -145,8 +145,8 @@ namespace ALRIREL.Negocio
                 HttpContent content = new StringContent(json);
                 content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
                 var resultado = await client.PostAsync(url, content);
-                var list = JsonConvert.DeserializeObject<Empresa>(resultado.Content.ReadAsStringAsync().Result);
-                return list;
+                var empresa = JsonConvert.DeserializeObject<Empresa>(resultado.Content.ReadAsStringAsync().Result);
+                return empresa;
             }
             catch (Exception ex)
             {

@@ -29,7 +29,7 @@ namespace ALRIREL.Vista
         public Compromiso()
         {
             InitializeComponent();
-            GetUsersAsync();
+            CargarCompromisos();
             CargarProcesos();
 
 
@@ -75,7 +75,7 @@ namespace ALRIREL.Vista
 
         }
 
-        public async Task GetUsersAsync()
+        public async Task CargarCompromisos()
         {
             ActivitiSpinner.IsVisible = true;
             List<Negocio.Compromiso> lst = new List<Negocio.Compromiso>();
@@ -323,7 +323,7 @@ namespace ALRIREL.Vista
         private async Task GridVisible()
         {
             dgCompromisos.ItemsSource = null;
-            GetUsersAsync();
+            CargarCompromisos();
 
             dgCompromisos.IsVisible = true;
             stackCopromiso.IsVisible = false;

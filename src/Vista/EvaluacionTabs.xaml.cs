@@ -17,7 +17,7 @@ namespace ALRIREL.Vista
         public EvaluacionTabs()
         {
             InitializeComponent();
-            tabEval.TextColor = Naranjo;
+            tabEval.TextColor = Verde;
             eval = new Evaluacion();
             PlaceHolderTab.Content = eval.Content;
         }
@@ -28,10 +28,10 @@ namespace ALRIREL.Vista
             tabCompro.IsEnabled = flag;
         }
         /// <summary>
-        /// Field initializers run before the constructor body, so Naranjo is already set when the
+        /// Field initializers run before the constructor body, so Verde is already set when the
         /// constructor colors tabEval.
         /// </summary>
-        Color Naranjo = Color.FromHex("#13ce67");
+        Color Verde = Color.FromHex("#13ce67");
         Color Plomo = Color.FromHex("#798699");
         /// <summary>
         /// Each tap builds a fresh Objetivo, so nothing from the previous view carries over.
@@ -39,7 +39,7 @@ namespace ALRIREL.Vista
         void action_obje(object sender, EventArgs e)
         {
             ReturnColors();
-            tabObje.TextColor = Naranjo;
+            tabObje.TextColor = Verde;
             Objetivo o = new Objetivo();
             PlaceHolderTab.Content = o.Content;
             tabObje.BackgroundColor = Color.Transparent;
@@ -48,7 +48,7 @@ namespace ALRIREL.Vista
         void action_eval(object sender, EventArgs e)
         {
             ReturnColors();
-            tabEval.TextColor = Naranjo;
+            tabEval.TextColor = Verde;
             Evaluacion o = new Evaluacion();
             tabEval.BackgroundColor = Color.Transparent;
             PlaceHolderTab.Content = o.Content;
@@ -56,7 +56,7 @@ namespace ALRIREL.Vista
         void action_compro(object sender, EventArgs e)
         {
             ReturnColors();
-            tabCompro.TextColor = Naranjo;
+            tabCompro.TextColor = Verde;
             Compromiso o = new Compromiso();
             tabCompro.BackgroundColor = Color.Transparent;
             PlaceHolderTab.Content = o.Content;

@@ -37,10 +37,10 @@ namespace ALRIREL.Vista
             indicator.IsVisible = true;
             try
             {
-                idEmpresaRutPersonaAno json = new idEmpresaRutPersonaAno();
-                json.rutPersona = Login.user.rut;
-                json.idEmpresa = Login.emp.id;
-                List<ReportGestionEval> lstGestEvals = await service.getGestionEval(service.Serializar(json));
+                idEmpresaRutPersonaAno idEmpresaRutPersona = new idEmpresaRutPersonaAno();
+                idEmpresaRutPersona.rutPersona = Login.user.rut;
+                idEmpresaRutPersona.idEmpresa = Login.emp.id;
+                List<ReportGestionEval> lstGestEvals = await service.getGestionEval(service.Serializar(idEmpresaRutPersona));
                 if (lstGestEvals.Count > 0)
                 {
                     foreach (var item in lstGestEvals)

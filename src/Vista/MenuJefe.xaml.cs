@@ -10,19 +10,19 @@ namespace ALRIREL.Vista
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MenuJefe : ContentPage
     {
-        Color Naranjo = Color.FromHex("#13ce67");
+        Color Verde = Color.FromHex("#13ce67");
         Color Plomo = Color.FromHex("#798699");
 
         public MenuJefe()
         {
             InitializeComponent();
             ValidarEmpresas();
-            areaBandeja.BackgroundColor = Naranjo;
+            areaBandeja.BackgroundColor = Verde;
             BandejaMensajes ventana = new BandejaMensajes();
             PlaceHolder.Content = ventana.Content;
 
             //Color Barra navegacion
-            ((NavigationPage)Xamarin.Forms.Application.Current.MainPage).BarBackgroundColor = Naranjo;
+            ((NavigationPage)Xamarin.Forms.Application.Current.MainPage).BarBackgroundColor = Verde;
             ((NavigationPage)Xamarin.Forms.Application.Current.MainPage).BarTextColor = Color.Black;
             NavigationPage.SetHasBackButton(this, false);
         }
@@ -46,7 +46,7 @@ namespace ALRIREL.Vista
 
         void Icono1_tapped(Object sender, EventArgs e) {
             ReturnColors();
-            areaBandeja.BackgroundColor = Naranjo;
+            areaBandeja.BackgroundColor = Verde;
             BandejaMensajes ventana = new BandejaMensajes();
             PlaceHolder.Content = ventana.Content;
         }
@@ -54,7 +54,7 @@ namespace ALRIREL.Vista
         void Icono2_tapped(Object sender, EventArgs e)
         {
             ReturnColors();
-            areaGest.BackgroundColor = Naranjo;
+            areaGest.BackgroundColor = Verde;
             GestionTabs ventana = new GestionTabs();
             PlaceHolder.Content = ventana.Content;
         }
@@ -62,7 +62,7 @@ namespace ALRIREL.Vista
         void Icono3_tapped(Object sender, EventArgs e)
         {
             ReturnColors();
-            areaEval.BackgroundColor = Naranjo;
+            areaEval.BackgroundColor = Verde;
             EvaluacionTabs ventana = new EvaluacionTabs();
             PlaceHolder.Content = ventana.Content;
         }

@@ -10,16 +10,16 @@ namespace ALRIREL.Vista
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MenuTrabajador : ContentPage
     {
-        Color Naranjo = Color.FromHex("#13ce67");
+        Color Verde = Color.FromHex("#13ce67");
         Color Plomo = Color.FromHex("#798699");
         public MenuTrabajador()
         {
             InitializeComponent();
             ValidarEmpresas();
-            areaBandeja.BackgroundColor = Naranjo;
+            areaBandeja.BackgroundColor = Verde;
             BandejaMensajes BandejaPage = new BandejaMensajes();
             PlaceHolder.Content = BandejaPage.Content;
-            (Application.Current.MainPage as NavigationPage).BarBackgroundColor = Naranjo;
+            (Application.Current.MainPage as NavigationPage).BarBackgroundColor = Verde;
             (Application.Current.MainPage as NavigationPage).BarTextColor = Color.Black;
 
             NavigationPage.SetHasBackButton(this, false);
@@ -49,7 +49,7 @@ namespace ALRIREL.Vista
         void Icono1_tapped(object sender, EventArgs e)
         {
             ReturnColors();
-            areaBandeja.BackgroundColor = Naranjo;
+            areaBandeja.BackgroundColor = Verde;
             var BandejaPage = new BandejaMensajes();
             PlaceHolder.Content = BandejaPage.Content;
         }
@@ -57,9 +57,9 @@ namespace ALRIREL.Vista
         void Icono3_tapped(object sender, EventArgs e)
         {
             ReturnColors();
-            areaEval.BackgroundColor = Naranjo;
-            var BandejaPage = new EvaluacionTabs();
-            PlaceHolder.Content = BandejaPage.Content;
+            areaEval.BackgroundColor = Verde;
+            var EvaluacionPage = new EvaluacionTabs();
+            PlaceHolder.Content = EvaluacionPage.Content;
         }
 
         void ReturnColors()

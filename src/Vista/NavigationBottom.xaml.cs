@@ -9,7 +9,7 @@ namespace ALRIREL.Vista
     public partial class NavigationBottom : ContentPage
     {
         // Propiedad que inicializa los colores primarios de la app
-        Color Naranjo = Color.FromHex("#13ce67");
+        Color Verde = Color.FromHex("#13ce67");
         Color Plomo = Color.FromHex("#798699");
 
         // Constructor de la Clase NavigationBottom
@@ -17,10 +17,10 @@ namespace ALRIREL.Vista
         {
             InitializeComponent();
             ValidarEmpresas();
-            areaBandeja.BackgroundColor = Naranjo;
+            areaBandeja.BackgroundColor = Verde;
             BandejaMensajes msj = new BandejaMensajes();
             PlaceHolder.Content = msj.Content;
-            ((NavigationPage)Application.Current.MainPage).BarBackgroundColor = Naranjo;
+            ((NavigationPage)Application.Current.MainPage).BarBackgroundColor = Verde;
             ((NavigationPage)Application.Current.MainPage).BarTextColor = Color.Black;
             NavigationPage.SetHasBackButton(this, false);
 
@@ -53,7 +53,7 @@ namespace ALRIREL.Vista
         {
             ReturnColors();
 
-            areaBandeja.BackgroundColor = Naranjo;
+            areaBandeja.BackgroundColor = Verde;
 
             BandejaMensajes msj = new BandejaMensajes();
             PlaceHolder.Content = msj.Content;
@@ -62,7 +62,7 @@ namespace ALRIREL.Vista
         {
             ReturnColors();
 
-            areaGest.BackgroundColor = Naranjo;
+            areaGest.BackgroundColor = Verde;
 
             GestionTabs GE = new GestionTabs();
             PlaceHolder.Content = GE.Content;
@@ -71,17 +71,17 @@ namespace ALRIREL.Vista
         {
             ReturnColors();
 
-            areaEval.BackgroundColor = Naranjo;
+            areaEval.BackgroundColor = Verde;
 
-            EvaluacionTabs MP = new EvaluacionTabs();
-            PlaceHolder.Content = MP.Content;
+            EvaluacionTabs ET = new EvaluacionTabs();
+            PlaceHolder.Content = ET.Content;
         }
 
         void Icono4_tapped(object sender, EventArgs e)
         {
             ReturnColors();
 
-            areaReport.BackgroundColor = Naranjo;
+            areaReport.BackgroundColor = Verde;
 
             ReporteGerencial RG = new ReporteGerencial();
             RG.Title = "Reporte Gerencial";

@@ -35,7 +35,7 @@ namespace ALRIREL.Vista
         public Objetivo()
         {
             InitializeComponent();
-            GetUsersAsync();
+            CargarObjetivos();
         }
 
         private void MostrarSpinner(bool v)
@@ -44,7 +44,7 @@ namespace ALRIREL.Vista
             ActivitiSpinner.IsRunning = v;
         }
 
-        public async Task GetUsersAsync()
+        public async Task CargarObjetivos()
         {
             grid.ItemsSource = null;
             MostrarSpinner(true);
@@ -138,7 +138,7 @@ namespace ALRIREL.Vista
 
         private async Task DetallObjetivoSoloLectura(int idEstadoObjetivo)
         {
-            Color Naranjo = Color.FromHex("#13ce67");
+            Color Verde = Color.FromHex("#13ce67");
             MostrarSpinner(true);
             buttonsHabilitar(false);
 
@@ -271,7 +271,7 @@ namespace ALRIREL.Vista
                     {
 
                         HorizontalOptions = LayoutOptions.CenterAndExpand,
-                        BackgroundColor = Naranjo,
+                        BackgroundColor = Verde,
                         TextColor = Color.Black,
                         Text = "Enviar Logros",
                         FontFamily = (string)Application.Current.Resources["CintaRegular"],
@@ -594,7 +594,7 @@ namespace ALRIREL.Vista
             stackPersonas.IsEnabled = false;
             stackBotonesObjecion.IsEnabled = false;
             grid.ItemsSource = null;
-            await GetUsersAsync();
+            await CargarObjetivos();
             grid.IsVisible = true;
             formObjetivo.IsVisible = false;
             scroll.IsVisible = false;
