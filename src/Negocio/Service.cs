@@ -582,9 +582,9 @@ namespace ALRIREL.Negocio
                 HttpContent content = new StringContent(json);
                 content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
                 var result = await client.PostAsync(url, content);
-                var tmp = JsonConvert.DeserializeObject<bool>(result.Content.ReadAsStringAsync().Result);
+                var resultados = JsonConvert.DeserializeObject<bool>(result.Content.ReadAsStringAsync().Result);
 
-                return tmp;
+                return resultados;
             }
             catch (Exception ex)
             {
@@ -600,9 +600,9 @@ namespace ALRIREL.Negocio
                 HttpContent content = new StringContent(json);
                 content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
                 var result = await client.PostAsync(url, content);
-                var tmp = JsonConvert.DeserializeObject<bool>(result.Content.ReadAsStringAsync().Result);
+                var resultados = JsonConvert.DeserializeObject<bool>(result.Content.ReadAsStringAsync().Result);
 
-                return tmp;
+                return resultados;
             }
             catch (Exception ex)
             {
@@ -626,9 +626,9 @@ namespace ALRIREL.Negocio
                 HttpContent content = new StringContent(json);
                 content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
                 var result = await client.PostAsync(url, content);
-                var tmp = JsonConvert.DeserializeObject<ReportPorcCumplimientoEvalArea>(result.Content.ReadAsStringAsync().Result);
+                var reporte = JsonConvert.DeserializeObject<ReportPorcCumplimientoEvalArea>(result.Content.ReadAsStringAsync().Result);
 
-                return tmp;
+                return reporte;
             }
             catch (Exception ex)
             {
@@ -697,9 +697,9 @@ namespace ALRIREL.Negocio
                 HttpContent content = new StringContent(json);
                 content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
                 var result = await client.PostAsync(url, content);
-                var tmp = JsonConvert.DeserializeObject<bool>(result.Content.ReadAsStringAsync().Result);
+                var resultados = JsonConvert.DeserializeObject<bool>(result.Content.ReadAsStringAsync().Result);
 
-                return tmp;
+                return resultados;
             }
             catch (Exception ex)
             {

@@ -296,13 +296,13 @@ namespace ALRIREL.Vista
 
             if (inputCant.Text.Length > 0)
             {
-                int tlo;
-                bool convertion = Int32.TryParse(inputCant.Text, out tlo);
+                int cantidad;
+                bool convertion = Int32.TryParse(inputCant.Text, out cantidad);
 
                 if (convertion == false)
                 {
-                    string MensajeOtraNose = "-La Cantidad ingresada debe ser numero entero menor a 2147483647";
-                    lstErr.Add(MensajeOtraNose);
+                    string MensajeCantidad = "-La Cantidad ingresada debe ser numero entero menor a 2147483647";
+                    lstErr.Add(MensajeCantidad);
                 }
             }
 

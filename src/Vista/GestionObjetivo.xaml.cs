@@ -114,16 +114,16 @@ namespace ALRIREL.Vista
                     pmensaje.personas = (List<Persona>)pickerTrabajadores.ItemsSource;
                     pmensaje.textoNotificacion = inputNotif.Text;
 
-                    bool b = false;
+                    bool notificados = false;
                     try
                     {
-                        b = await srv.NotificarPersonasParametrico(srv.Serializar(pmensaje));
+                        notificados = await srv.NotificarPersonasParametrico(srv.Serializar(pmensaje));
                     }
                     catch (Exception)
                     {
                         // Sin respuesta del servicio: se avisa como cualquier error al notificar.
                     }
-                    await PopupNavigation.PushAsync(new MensajeUsuario(b ? "Tus subordinados han sido notificados!" : "Ocurrio un error al notificar"));
+                    await PopupNavigation.PushAsync(new MensajeUsuario(notificados ? "Tus subordinados han sido notificados!" : "Ocurrio un error al notificar"));
                 }
             }
             else

@@ -512,8 +512,8 @@ namespace ALRIREL.Vista
             objPer.persona.rut = Login.user.rut;
             objPer.objetivo.empresa = Login.emp;
 
-            bool flag = await ser.actualizarEstadoObjetivo(ser.Serializar(objPer));
-            if (flag)
+            bool actualizado = await ser.actualizarEstadoObjetivo(ser.Serializar(objPer));
+            if (actualizado)
             {
                 await MostrarGrillaObjetivos();
                 await PopupNavigation.PushAsync(new MensajeUsuario("Objetivo Rechazado!"), true);
@@ -551,8 +551,8 @@ namespace ALRIREL.Vista
                     objecionObjetivo.objetivoPersona.id.rutInvolucradoObjetivo = Login.user.rut;
                     objecionObjetivo.descripcion = txtObjecion.Text;
 
-                    bool flag = await ser.objetarObjetivo(ser.Serializar(objecionObjetivo));
-                    if (flag == true)
+                    bool enviada = await ser.objetarObjetivo(ser.Serializar(objecionObjetivo));
+                    if (enviada)
                     {
                         MostrarSpinner(false);
                         await MostrarGrillaObjetivos();
@@ -771,8 +771,8 @@ namespace ALRIREL.Vista
             objPer.persona.rut = Login.user.rut;
             objPer.objetivo.empresa = Login.emp;
             string json = ser.Serializar(objPer);
-            bool flag = await ser.actualizarEstadoObjetivo(ser.Serializar(objPer));
-            if (flag)
+            bool actualizado = await ser.actualizarEstadoObjetivo(ser.Serializar(objPer));
+            if (actualizado)
             {
                 await MostrarGrillaObjetivos();
                 await PopupNavigation.PushAsync(new MensajeUsuario("Objetivo Aceptado!"), true);

@@ -212,16 +212,16 @@ namespace ALRIREL.Vista
                 }
             }
 
-            var flag = false;
+            var alertadas = false;
             try
             {
-                flag = await serv.alertaGerencial(serv.Serializar(lstCc));
+                alertadas = await serv.alertaGerencial(serv.Serializar(lstCc));
             }
             catch (Exception)
             {
                 // Sin respuesta del servicio: se avisa como cualquier error al alertar.
             }
-            if (flag)
+            if (alertadas)
             {
                 await Rg.Plugins.Popup.Services.PopupNavigation.PushAsync(new Popups.MensajeUsuario("Las áreas seleccionadas han sido alertadas"), true);
             }

@@ -110,26 +110,26 @@ namespace ALRIREL.Vista.Popups
         }
         private void Click_Involucrado(object sender, SelectedItemChangedEventArgs e)
         {
-            InvolucradosList ayuda = (InvolucradosList)e.SelectedItem;
-            if (!ayuda.IsChecked)
+            InvolucradosList involucrado = (InvolucradosList)e.SelectedItem;
+            if (!involucrado.IsChecked)
             {
-                ayuda.IsChecked = true;
+                involucrado.IsChecked = true;
             }
             else
             {
-                ayuda.IsChecked = false;
+                involucrado.IsChecked = false;
             }
         }
         private void Tap_Involucrado(object sender, ItemTappedEventArgs e)
         {
-            InvolucradosList ayuda = (InvolucradosList)e.Item;
-            if (!ayuda.IsChecked)
+            InvolucradosList involucrado = (InvolucradosList)e.Item;
+            if (!involucrado.IsChecked)
             {
-                ayuda.IsChecked = true;
+                involucrado.IsChecked = true;
             }
             else
             {
-                ayuda.IsChecked = false;
+                involucrado.IsChecked = false;
             }
             ListView lista = (ListView)sender;
             lista.SelectedItem = null;
