@@ -127,8 +127,7 @@ namespace ALRIREL.Negocio
                 HttpContent content = new StringContent(json);
                 content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
                 var resultado = await client.PostAsync(url, content);
-                var list = JsonConvert.DeserializeObject<List<Empresa>>(resultado.Content.ReadAsStringAsync().Result);
-                List<Empresa> lstEmpresas = list;
+                var lstEmpresas = JsonConvert.DeserializeObject<List<Empresa>>(resultado.Content.ReadAsStringAsync().Result);
                 return lstEmpresas;
             }
             catch (Exception ex)
@@ -161,8 +160,7 @@ namespace ALRIREL.Negocio
             content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
             var resultado = await client.PostAsync(url, content);
             var lstCompromiso = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Negocio.Compromiso>>(resultado.Content.ReadAsStringAsync().Result);
-            List<Compromiso> lstCompromisosAsociados = lstCompromiso;
-            return lstCompromisosAsociados;
+            return lstCompromiso;
 
         }
         public async Task<List<Objetivo>> ObjetivosPersonaInvolucrada(string json)
@@ -172,8 +170,7 @@ namespace ALRIREL.Negocio
             content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
             var resultado = await client.PostAsync(url, content);
             var lstObjetivo = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Negocio.Objetivo>>(resultado.Content.ReadAsStringAsync().Result);
-            List<Objetivo> lstObjetivos = lstObjetivo;
-            return lstObjetivos;
+            return lstObjetivo;
         }
         /// <summary>
         /// Método que realiza insert de objetivo en la base de datos y obtiene su respectivo ID
@@ -278,8 +275,7 @@ namespace ALRIREL.Negocio
             HttpContent content = new StringContent(json);
             content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
             var resultado = await client.PostAsync(url, content);
-            EvaluacionPersonaEvaluadoPK epek = new EvaluacionPersonaEvaluadoPK();
-            epek = JsonConvert.DeserializeObject<EvaluacionPersonaEvaluadoPK>(resultado.Content.ReadAsStringAsync().Result);
+            EvaluacionPersonaEvaluadoPK epek = JsonConvert.DeserializeObject<EvaluacionPersonaEvaluadoPK>(resultado.Content.ReadAsStringAsync().Result);
             return epek;
         }
         /// <summary>
@@ -362,10 +358,8 @@ namespace ALRIREL.Negocio
             HttpContent content = new StringContent(json);
             content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
             var resultado = await client.PostAsync(url, content);
-            var tmp = resultado.Content.ReadAsStringAsync().Result;
             var evals = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Negocio.Evaluacion>>(resultado.Content.ReadAsStringAsync().Result);
-            List<Evaluacion> lstEvals = evals;
-            return lstEvals;
+            return evals;
             
         }
 
@@ -376,8 +370,7 @@ namespace ALRIREL.Negocio
             content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
             var resultado = await client.PostAsync(url, content);
             var pregs = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Negocio.Pregunta>>(resultado.Content.ReadAsStringAsync().Result);
-            List<Pregunta> lstPregs = pregs;
-            return lstPregs;
+            return pregs;
         }
 
         public async Task<ObjetivoPersona> obtenerObjetivoPersona(string json)
@@ -425,8 +418,7 @@ namespace ALRIREL.Negocio
             content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
             var resultado = await client.PostAsync(url, content);
             var itemPreguntas = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Negocio.ItemPregunta>>(resultado.Content.ReadAsStringAsync().Result);
-            List<ItemPregunta> lstItemPre = itemPreguntas;
-            return lstItemPre;
+            return itemPreguntas;
         }
 
         public async Task<List<Proceso>> getProcesosByEmpresa(string json)
@@ -436,8 +428,7 @@ namespace ALRIREL.Negocio
             content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
             var resultado = await client.PostAsync(url, content);
             var procesos = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Negocio.Proceso>>(resultado.Content.ReadAsStringAsync().Result);
-            List<Proceso> lstProcesos = procesos;
-            return lstProcesos;
+            return procesos;
         }
 
         public async Task<int> getEvaluacionPersonaEvaluadoByProceso(string json)
@@ -457,8 +448,7 @@ namespace ALRIREL.Negocio
             content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
             var resultado = await client.PostAsync(url, content);
             var evaluacionesPersonaEvaluado = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Negocio.EvaluacionPersonaEvaluado>>(resultado.Content.ReadAsStringAsync().Result);
-            List<EvaluacionPersonaEvaluado> lstEvaluacionesPersona = evaluacionesPersonaEvaluado;
-            return lstEvaluacionesPersona;
+            return evaluacionesPersonaEvaluado;
         }
 
         public async Task<int> insertRespuestasList(string json)
@@ -508,8 +498,7 @@ namespace ALRIREL.Negocio
             content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
             var resultado = await client.PostAsync(url, content);
             var result = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Negocio.TipoRecurso>>(resultado.Content.ReadAsStringAsync().Result);
-            List<TipoRecurso> lstTipoRec = result;
-            return lstTipoRec;
+            return result;
         }
 
         public async Task<List<Proceso>> getProcesosByEmpresaEvaluado(string json)
@@ -519,8 +508,7 @@ namespace ALRIREL.Negocio
             content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
             var resultado = await client.PostAsync(url, content);
             var procesos = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Negocio.Proceso>>(resultado.Content.ReadAsStringAsync().Result);
-            List<Proceso> lstProcesos = procesos;
-            return lstProcesos;
+            return procesos;
         }
 
         public async Task<List<EvaluacionPersonaEvaluado>> getEvaluacionesProcesoEvaluado(string json)
@@ -530,8 +518,7 @@ namespace ALRIREL.Negocio
             content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
             var resultado = await client.PostAsync(url, content);
             var evaluacionesPersonaEvaluado = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Negocio.EvaluacionPersonaEvaluado>>(resultado.Content.ReadAsStringAsync().Result);
-            List<EvaluacionPersonaEvaluado> lstEvaluacionesPersona = evaluacionesPersonaEvaluado;
-            return lstEvaluacionesPersona;
+            return evaluacionesPersonaEvaluado;
         }
         public async Task<bool> actualizarMetas(string json)
         {

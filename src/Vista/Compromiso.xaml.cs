@@ -166,7 +166,7 @@ namespace ALRIREL.Vista
                                 IdEmpresaRecCompromiso tmp = new IdEmpresaRecCompromiso();
                                 tmp.idEmpresa = Login.emp.id;
                                 tmp.recComp = null;
-                                bool notifico = await ser.notificarRecursoCompromiso(ser.Serializar(tmp));
+                                await ser.notificarRecursoCompromiso(ser.Serializar(tmp));
                             }
                         }
 
@@ -478,9 +478,7 @@ namespace ALRIREL.Vista
                     //Obtengo evaluaciones del proceso seleccionado evaluado
                     string jsonIdProcesoRutPersona = String.Format("{{ \"idProceso\": \"{0}\" , \"rut\" : \"{1}\" }}", procesoSeleccionado.idProceso, Login.user.rut);
                     lstEvalPerEval = await ser.getEvaluacionesProcesoEvaluado(jsonIdProcesoRutPersona);
-                    var tmpBusca = lstEvalPerEval.GroupBy(u => u.id.idEvaluacionPersonaEvaluados).Select(grd => grd.First()).ToList();
-                    lstEvalPerEval = null;
-                    lstEvalPerEval = tmpBusca;
+                    lstEvalPerEval = lstEvalPerEval.GroupBy(u => u.id.idEvaluacionPersonaEvaluados).Select(grd => grd.First()).ToList();
                     lstEval = new List<Negocio.Evaluacion>();
                     foreach (var item in lstEvalPerEval)
                     {

@@ -157,8 +157,6 @@ namespace ALRIREL.Vista
 
             foreach (Negocio.ItemPregunta itemsPreg in ItemsPregunta)
             {
-                var itemActual = itemsPreg;
-
                 var ItemPreguntas = new StackLayout
                 {
                     Children =
@@ -179,7 +177,7 @@ namespace ALRIREL.Vista
 
                 var evalItem = new ALRIREL.Negocio.IdEvaluacionItemPregunta();
                 evalItem.idEvaluacion = Eval.idEvaluacion;
-                evalItem.idItemPregunta = itemActual.idItemPregunta;
+                evalItem.idItemPregunta = itemsPreg.idItemPregunta;
 
                 var lstPregItem = await ser.getPreguntasbyItem(ser.Serializar(evalItem));
 

@@ -44,8 +44,7 @@ namespace ALRIREL.Vista
                 
                 if (lista.Count > 0)
                 {
-                    var c = conn.Table<Credenciales>().ToList();
-                    Credenciales credenciales = c.Last<Credenciales>();
+                    Credenciales credenciales = lista.Last();
                     
                     if (await serv.validarSesion(serv.Serializar(credenciales)))
                     {
@@ -107,7 +106,7 @@ namespace ALRIREL.Vista
                 if (TokenMovil != null)
                 {
                     user.tokenMovil = TokenMovil;
-                    bool flag = await serv.EnviarTokenMovil(serv.Serializar(user));
+                    await serv.EnviarTokenMovil(serv.Serializar(user));
                 }
 
                 empresasUser = await serv.ObtenerEmpresas(jsonUsuario);

@@ -78,8 +78,8 @@ namespace ALRIREL.Vista
         {
             using (SQLiteConnection conn = new SQLiteConnection(App.DB_PATH))
             {
-                conn.CreateTable<Credenciales>(CreateFlags.None);
-                var list = conn.Table<Credenciales>().ToList().ToList();
+                conn.CreateTable<Credenciales>();
+                var list = conn.Table<Credenciales>().ToList();
 
                 Credenciales ultimo = list.Last();
                 conn.Delete(ultimo);

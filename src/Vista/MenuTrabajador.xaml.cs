@@ -70,7 +70,7 @@ namespace ALRIREL.Vista
 
         void Click_CerrarSesion(object sender, EventArgs e)
         {
-            using (SQLiteConnection conn = new SQLiteConnection(App.DB_PATH, true))
+            using (SQLiteConnection conn = new SQLiteConnection(App.DB_PATH))
             {
                 conn.CreateTable<Credenciales>();
 

@@ -217,7 +217,7 @@ namespace ALRIREL.Vista
             
             if (idEstadoObjetivo == 2 && lstMetas != null)
             {
-                bool flagTieneLogros = ob.fechaTermino > DateTime.Now.Date ? true : false;
+                bool flagTieneLogros = ob.fechaTermino > DateTime.Now.Date;
 
                 Label lblTitulo = new Label
                 {
@@ -245,7 +245,7 @@ namespace ALRIREL.Vista
                         HorizontalOptions = LayoutOptions.Fill,
                         FontFamily = (string)Application.Current.Resources["CintaRegular"],
                         WidthRequest = 100,
-                        IsEnabled = flagTieneLogros ? true : false
+                        IsEnabled = flagTieneLogros
                     };
                     lstEntryDetalleRealizado.Add(inputCantLograda);
                     stackDetalleObjetivo.Children.Add(inputCantLograda);
@@ -626,7 +626,6 @@ namespace ALRIREL.Vista
         {
             MostrarSpinner(true);
             buttonsHabilitar(false);
-            UnidadMedida um = new UnidadMedida();
             if (validarControles())
             {
 
@@ -770,7 +769,6 @@ namespace ALRIREL.Vista
             objPer.objetivo.persona.rut = ob.persona.rut;
             objPer.persona.rut = Login.user.rut;
             objPer.objetivo.empresa = Login.emp;
-            string json = ser.Serializar(objPer);
             bool actualizado = await ser.actualizarEstadoObjetivo(ser.Serializar(objPer));
             if (actualizado)
             {
