@@ -377,17 +377,17 @@ namespace ALRIREL.Vista
 
         }
 
-        private void FormularioSoloLectura(Boolean flag)
+        private void FormularioSoloLectura(Boolean isEnabled)
         {
-            pickerTipoRec.IsEnabled = flag;
-            PickerVenc.IsEnabled = flag;
-            inputCant.IsEnabled = flag;
-            StackSwRec.IsEnabled = flag;
-            btnInvolucrados.IsVisible = flag;
-            btnFinalizar.IsVisible = flag;
-            inputOtro.IsEnabled = flag;
-            lblDescripcion.IsVisible = flag;
-            inputDesc.IsEnabled = flag;
+            pickerTipoRec.IsEnabled = isEnabled;
+            PickerVenc.IsEnabled = isEnabled;
+            inputCant.IsEnabled = isEnabled;
+            StackSwRec.IsEnabled = isEnabled;
+            btnInvolucrados.IsVisible = isEnabled;
+            btnFinalizar.IsVisible = isEnabled;
+            inputOtro.IsEnabled = isEnabled;
+            lblDescripcion.IsVisible = isEnabled;
+            inputDesc.IsEnabled = isEnabled;
 
         }
 

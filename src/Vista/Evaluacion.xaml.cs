@@ -25,7 +25,7 @@ namespace ALRIREL.Vista
         List<ALRIREL.Negocio.Proceso> lstProcesos = new List<ALRIREL.Negocio.Proceso>();
         ALRIREL.Negocio.EvaluacionPersonaEvaluado epe = new ALRIREL.Negocio.EvaluacionPersonaEvaluado();
         Label tituloEvaluacion;
-        bool flag = false;
+        bool hayPreguntasPuntaje = false;
 
         public Evaluacion()
         {
@@ -187,7 +187,7 @@ namespace ALRIREL.Vista
                     {
                         case 1:
                             {
-                                flag = true;
+                                hayPreguntasPuntaje = true;
 
                                 Picker pickerRespuestaCuantitativa = new Picker
                                 {
@@ -302,7 +302,7 @@ namespace ALRIREL.Vista
             stackEvaluacion.IsVisible = true;
             StackBotones.IsVisible = true;
 
-            if (flag)
+            if (hayPreguntasPuntaje)
             {
                 stackValoraciones.IsVisible = true;
             }
@@ -421,7 +421,7 @@ namespace ALRIREL.Vista
             stackEvaluacion.IsVisible = false;
             StackBotones.IsVisible = false;
 
-            flag = false;
+            hayPreguntasPuntaje = false;
             lstEditor.Clear();
             lstPickers.Clear();
             stackValoraciones.IsVisible = false;

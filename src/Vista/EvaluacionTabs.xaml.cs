@@ -21,11 +21,11 @@ namespace ALRIREL.Vista
             eval = new Evaluacion();
             PlaceHolderTab.Content = eval.Content;
         }
-        private void DesabilitarTabs(bool flag)
+        private void DesabilitarTabs(bool isEnabled)
         {
-            tabEval.IsEnabled = flag;
-            tabObje.IsEnabled = flag;
-            tabCompro.IsEnabled = flag;
+            tabEval.IsEnabled = isEnabled;
+            tabObje.IsEnabled = isEnabled;
+            tabCompro.IsEnabled = isEnabled;
         }
         /// <summary>
         /// Field initializers run before the constructor body, so Verde is already set when the

@@ -78,10 +78,10 @@ namespace ALRIREL.Vista
 
         }
 
-        private void bloquear(bool flag)
+        private void bloquear(bool isEnabled)
         {
-            btnIngresar.IsEnabled = flag;
-            btnRecuperarPw.IsEnabled = flag;
+            btnIngresar.IsEnabled = isEnabled;
+            btnRecuperarPw.IsEnabled = isEnabled;
         }
 
         // Metodo del Boton Ingresar, segun la cantidad de empresas, lo dirige a cada Menu Principal
