@@ -163,10 +163,10 @@ namespace ALRIREL.Vista
 
                             if (rc.tipoRecurso.idTipoRecurso == 4)
                             {
-                                IdEmpresaRecCompromiso tmp = new IdEmpresaRecCompromiso();
-                                tmp.idEmpresa = Login.emp.id;
-                                tmp.recComp = null;
-                                await ser.notificarRecursoCompromiso(ser.Serializar(tmp));
+                                IdEmpresaRecCompromiso idEmpresaRecComp = new IdEmpresaRecCompromiso();
+                                idEmpresaRecComp.idEmpresa = Login.emp.id;
+                                idEmpresaRecComp.recComp = null;
+                                await ser.notificarRecursoCompromiso(ser.Serializar(idEmpresaRecComp));
                             }
                         }
 
